@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Web;
+using System.Data;
+using System.Data.SqlClient;
+using System.Configuration;
+using System.IO;
+using System.Net.Mail;
+
+namespace DorviRa
+{
+    public class SQL_HELLPER
+    {
+        static SqlConnection conn = new SqlConnection();
+        static SqlCommand comm = new SqlCommand();
+
+        public static string flag = "Not set yet!";
+
+        static int AddConnection(string procediorname, SqlParameter[] commcoll, string type)
+        {
+            int error = 0;
+            try
+            {
+                if (conn.State == ConnectionState.Closed)
+                {
+                    if (type == "showman")
+                    {
+                        conn.ConnectionString = global::System.Configuration.ConfigurationManager.ConnectionStrings["DB203"].ConnectionString;
+                    }
+                    else if (type == "culture")
+                    {
+                        conn.ConnectionString = global::System.Configuration.ConfigurationManager.ConnectionStrings["CultDB"].ConnectionString;
+                    }
+                    try
+                    {
+                        conn.Open();
+                        comm = conn.CreateCommand();
+                    }
+                    catch { conn = new SqlConnection(); conn.ConnectionString = global::System.Configuration.ConfigurationManager.ConnectionStrings["DB203"].ConnectionString; conn.Open(); comm = conn.CreateCommand(); }
+                }
+
+                string name = procediorname;
+
+                comm.CommandText = name;
+                if (commcoll != null)
+                {
+                    comm.CommandType = CommandType.StoredProcedure;
+                    comm.Parameters.AddRange(commcoll);
+                }
+                else
+                {
+                    comm.CommandType = CommandType.Text;
+                }
+            }
+            catch (Exception z)
+            {
+                error = 1;
+                flag = z.Message + " Error = " + (error = 1).ToString() + (conn != null ? "Not Null" : "Null");
+            }
+            return error;
+        }
+
+        public static int Nou_Query(ref int error, string procediorname, SqlParameter[] commcoll, string type)
+        {
+            int e;
+            try
+            {
+                error = AddConnection(procediorname, commcoll, type);
+                if (error == 0)
+                {
+                    try
+                    {
+                        e = comm.ExecuteNonQuery();
+                    }
+                    catch (Exception er) { error = 2; flag = er.Message + " Error = " + (error = 2).ToString(); StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); e = -1; }
+                }
+                else
+                {
+                    StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); e = -1;
+                }
+            }
+            catch (Exception ex) { e = -1; }
+            finally { comm.Parameters.Clear(); conn.Close(); }
+            return e;
+        }
+
+        public static object Scalar(ref int error, string procediorname, SqlParameter[] commcoll, string type)
+        {
+            try
+            {
+                object o = null;
+                error = AddConnection(procediorname, commcoll, type);
+
+                if (error == 0)
+                {
+                    try
+                    {
+                        o = comm.ExecuteScalar();
+                    }
+                    catch (Exception er) { error = 3; flag = er.Message + " Error = " + (error = 3).ToString(); StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); }
+                }
+                else
+                {
+                    StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "       Connection Error !!!"); sw.Close();
+                }
+                return o;
+            }
+            catch (Exception ex) { return -1; }
+            finally { comm.Parameters.Clear(); conn.Close(); }
+        }
+
+        public static SqlDataReader DataReader(ref int error, string procediorname, SqlParameter[] commcoll, string type)
+        {
+            try
+            {
+                SqlDataReader queryResultst = null;
+                error = AddConnection(procediorname, commcoll, type);
+                if (error == 0)
+                {
+                    try
+                    {
+                        queryResultst = comm.ExecuteReader();
+                    }
+                    catch (Exception er) { error = 4; flag = er.Message + " Error = " + (error = 4).ToString(); }
+                }
+                return queryResultst;
+            }
+            catch (Exception ex) { return null; }
+            finally { comm.Parameters.Clear(); conn.Close(); }
+        }
+
+        public static DataSet Data_Set(ref int error, string procediorname, SqlParameter[] commcoll, string type)
+        {
+            try
+            {
+                DataSet st = null;
+                error = AddConnection(procediorname, commcoll, type);
+                if (error == 0)
+                {
+                    try
+                    {
+                        st = new DataSet(); SqlDataAdapter adapter = new SqlDataAdapter(comm);
+                        adapter.Fill(st);
+                    }
+                    catch (Exception er) { error = 5; flag = er.Message + " Error = " + (error = 5).ToString(); StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); }
+                }
+                else
+                {
+                    StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "       Connection Error !!!"); sw.Close();
+                }
+                return st;
+            }
+            catch (Exception ex) { return null; }
+            finally { comm.Parameters.Clear(); conn.Close(); }
+        }
+    }
+}
