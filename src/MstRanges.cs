@@ -1,5 +1,4 @@
 using DorviRa;
-using DorviRa.Web_Methods.Get;
 using System;
 using System.Data;
 using System.Data.SqlClient;

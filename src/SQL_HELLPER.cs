@@ -44,7 +44,7 @@ namespace DorviRa
                 comm.CommandText = name;
                 if (commcoll != null)
                 {
-                    comm.CommandType = CommandType.StoredProcedure;
+                    comm.CommandType = name.Trim().Contains(" ") ? CommandType.Text : CommandType.StoredProcedure;
                     comm.Parameters.AddRange(commcoll);
                 }
                 else
@@ -60,12 +60,12 @@ namespace DorviRa
             return error;
         }
 
-        public static int Nou_Query(ref int error, string procediorname, SqlParameter[] commcoll, string type)
+        public static int Nou_Query(ref int error, string procediorname, SqlParameter[] commcoll = null, string db = "showman")
         {
             int e;
             try
             {
-                error = AddConnection(procediorname, commcoll, type);
+                error = AddConnection(procediorname, commcoll, db);
                 if (error == 0)
                 {
                     try
@@ -84,12 +84,12 @@ namespace DorviRa
             return e;
         }
 
-        public static object Scalar(ref int error, string procediorname, SqlParameter[] commcoll, string type)
+        public static object Scalar(ref int error, string procediorname, SqlParameter[] commcoll = null, string db = "showman")
         {
             try
             {
                 object o = null;
-                error = AddConnection(procediorname, commcoll, type);
+                error = AddConnection(procediorname, commcoll, db);
 
                 if (error == 0)
                 {
@@ -109,12 +109,12 @@ namespace DorviRa
             finally { comm.Parameters.Clear(); conn.Close(); }
         }
 
-        public static SqlDataReader DataReader(ref int error, string procediorname, SqlParameter[] commcoll, string type)
+        public static SqlDataReader DataReader(ref int error, string procediorname, SqlParameter[] commcoll = null, string db = "showman")
         {
             try
             {
                 SqlDataReader queryResultst = null;
-                error = AddConnection(procediorname, commcoll, type);
+                error = AddConnection(procediorname, commcoll, db);
                 if (error == 0)
                 {
                     try
@@ -129,12 +129,12 @@ namespace DorviRa
             finally { comm.Parameters.Clear(); conn.Close(); }
         }
 
-        public static DataSet Data_Set(ref int error, string procediorname, SqlParameter[] commcoll, string type)
+        public static DataSet Data_Set(ref int error, string procediorname, SqlParameter[] commcoll = null, string db = "showman")
         {
             try
             {
                 DataSet st = null;
-                error = AddConnection(procediorname, commcoll, type);
+                error = AddConnection(procediorname, commcoll, db);
                 if (error == 0)
                 {
                     try
