@@ -70,7 +70,7 @@ http {
 }
 CONF
 nginx -c "$RUN/nginx/nginx.conf"
-[ -f "$ROOT/stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll" ] && wait_for "SQL Server's stand-in" bash -c "echo > /dev/tcp/127.0.0.1/$TDS_PORT" #TEMP
+wait_for "SQL Server's stand-in" bash -c "echo > /dev/tcp/127.0.0.1/$TDS_PORT"
 wait_for "the site" curl -sf "http://127.0.0.1:$WEB_PORT/Service1.svc?wsdl"
 echo "DorviRa is serving:"
 echo "  SOAP service  http://127.0.0.1:$WEB_PORT/Service1.svc  (WSDL: ?wsdl)"
