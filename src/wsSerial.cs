@@ -39,11 +39,11 @@ namespace DorviRa
         public static String SendNotification(String deviceId, String message)
         {
 
-            string SERVER_API_KEY = "YOUR_SERVER_API_KEY";
+            string SERVER_API_KEY = System.Configuration.ConfigurationManager.AppSettings["GcmServerApiKey"];
             string SENDER_ID = "YOUR_SENDER_ID";
             string value = message;
             WebRequest tRequest;
-            tRequest = WebRequest.Create("https://android.googleapis.com/gcm/send");
+            tRequest = WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["GcmSendUrl"]);
             tRequest.Method = "post";
             tRequest.ContentType = " application/x-www-form-urlencoded;charset=UTF-8";
             tRequest.Headers.Add(string.Format("Authorization: key={0}", SERVER_API_KEY));
