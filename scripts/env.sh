@@ -9,6 +9,7 @@ GCM_PORT=${GCM_PORT:-8081}          # stubs/Gcm: push server's stand-in
 DB_USER=dorvira
 DB_PASS=dorvira
 export MONO_IOMAP=all
+export MONO_DEBUG=no-gdb-backtrace   # a crashed host is restarted at once (shared/DESIGN.md: Mono fault)
 export APPHOST_CONFIG=$RUN/applicationHost.config   # IIS and Windows service stand-ins (stubs/)
 export MARIADB="Server=127.0.0.1;Port=$DB_PORT;User ID=$DB_USER;Password=$DB_PASS"
 mkdir -p "$RUN"

@@ -7,7 +7,7 @@ namespace DorviRa.Tests
     /// <summary>Group H: the culture centre (database culture) and the pharmacists' syndicate (showman).</summary>
     public class CultureTests
     {
-        static void Cult(string sql, params object[] v) => Db.Exec("culture", sql, v);
+        static void Cult(string sql, params object[] v) => Db.ExecIn("culture", sql, v);
 
         static XElement One(XElement result, string member, string value) => result.Elements().Single(e => e.Val(member) == value);
 
@@ -107,8 +107,8 @@ namespace DorviRa.Tests
         {
             var c = Db.Code();
             var id = Db.Scalar("insert into ph_Insurance_companies (company_name,icon) values (@p0,'i.png'); select last_insert_id()", company ?? "Ins " + c).ToString();
-            Db.Exec("showman", "insert into tbl_mst_region (region_code,region_name) values (@p0,@p1)", c.Substring(0, 9), "Region " + c);
-            Db.Exec("showman", "insert into ph_Pharmacies (pharmacy_id,company_id,Name,Address,Phone,From_Time,To_Time,Date,region_code,region_name,ph) " +
+            Db.Exec("insert into tbl_mst_region (region_code,region_name) values (@p0,@p1)", c.Substring(0, 9), "Region " + c);
+            Db.Exec("insert into ph_Pharmacies (pharmacy_id,company_id,Name,Address,Phone,From_Time,To_Time,Date,region_code,region_name,ph) " +
                     "values (@p0,@p1,@p2,'Main St 1','011-333','08:00','22:00','2031-03-07',@p3,@p4,'Dr. Rana')", c, id, "Ph " + c, c.Substring(0, 9), "Region " + c);
             return (id, c, "Ph " + c, c.Substring(0, 9));
         }
@@ -141,7 +141,7 @@ namespace DorviRa.Tests
         public void GetNakabaNews()
         {
             var n = Db.Code("N");
-            Db.Exec("showman", "insert into news (news_address,news) values (@p0,'Text')", n);
+            Db.Exec("insert into news (news_address,news) values (@p0,'Text')", n);
             var x = Site.Result("GetNakabaNews").Elements().First();
             Assert.Equal((n, "Text"), (x.Val("News_Address"), x.Val("News")));
         }
@@ -151,7 +151,7 @@ namespace DorviRa.Tests
         {
             var p = Pharmacy("B" + Db.Code());
             var a = Db.Scalar("insert into ph_Insurance_companies (company_name) values (@p0); select last_insert_id()", "A" + p.pid);
-            Db.Exec("showman", "insert into ph_Pharmacies (pharmacy_id,company_id,Name) values (@p0,@p1,@p2)", p.pid, a, p.name);
+            Db.Exec("insert into ph_Pharmacies (pharmacy_id,company_id,Name) values (@p0,@p1,@p2)", p.pid, a, p.name);
             var names = Site.Result("GetInsuranceCompaniesByPharmacy", ("pharmacy_id", p.pid)).Elements().Select(e => e.Val("Company_Name")).ToList();
             Assert.Equal(2, names.Count);
             Assert.Equal("A" + p.pid, names[0]);

@@ -43,9 +43,9 @@ namespace DorviRa.Tests
         {
             string loc = Db.Code("L"), reg = Db.Code("G"), phone = Db.Code("09");
             var code = R("AddNewCustomer", ("custm_name", "Dealer"), ("phone1", phone));
-            Db.Exec("showman", "insert into tbl_mst_region (region_code, region_name) values (@p0, 'Homs')", reg);
-            Db.Exec("showman", "update tbl_mst_customer set region_code=@p0 where custm_code=@p1", reg, code);
-            Db.Exec("showman", "insert into tbl_customer_location (custm_code, loc_code) values (@p0, @p1)", code, loc);
+            Db.Exec("insert into tbl_mst_region (region_code, region_name) values (@p0, 'Homs')", reg);
+            Db.Exec("update tbl_mst_customer set region_code=@p0 where custm_code=@p1", reg, code);
+            Db.Exec("insert into tbl_customer_location (custm_code, loc_code) values (@p0, @p1)", code, loc);
             var c = Site.Result("GetCustomersByLocation", ("loc_code", loc)).Elements().Single();
             Assert.Equal((code, "Dealer", phone, "Homs", "0"), (c.Val("custm_code"), c.Val("custm_name"), c.Val("phone"), c.Val("region_name"), c.Val("ext1")));
             Assert.True(Site.Result("GetCustomersByLocation", ("loc_code", Db.Code("L"))).IsNil());

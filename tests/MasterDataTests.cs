@@ -13,17 +13,16 @@ public class MasterDataTests
         return r.IsNil() ? new XElement[0] : r.Elements().Where(e => !e.IsNil()).ToArray();
     }
     // Db.Exec("sql", "text", ...) would pick Db.Exec(db, sql, values)
-    internal static int Sql(string sql, params object[] v) => Db.Exec("showman", sql, v);
     internal static XElement Find(XElement[] items, string field, string value) => items.FirstOrDefault(i => i.Val(field) == value);
 
     [Fact]
     public void BrandsCategoriesWarrantiesAndModels()
     {
         string c = Db.Code();
-        Sql("insert into tbl_mst_brand values (@p0,'Nokia','phones')", c);
-        Sql("insert into tbl_gen_category values (@p0,'Mobiles')", c);
-        Sql("insert into tbl_warranty values (@p0,@p0,12)", c);
-        Sql("insert into tbl_mst_model (model_code,model_desc,sales_cn,active) values (@p0,'N1','Y','Y'),(@p1,'N2','N','Y'),(@p2,'N3','Y','N')", c, c + "N", c + "I");
+        Db.Exec("insert into tbl_mst_brand values (@p0,'Nokia','phones')", c);
+        Db.Exec("insert into tbl_gen_category values (@p0,'Mobiles')", c);
+        Db.Exec("insert into tbl_warranty values (@p0,@p0,12)", c);
+        Db.Exec("insert into tbl_mst_model (model_code,model_desc,sales_cn,active) values (@p0,'N1','Y','Y'),(@p1,'N2','N','Y'),(@p2,'N3','Y','N')", c, c + "N", c + "I");
         Assert.Equal("Nokia", Find(Items("GetMstBrand"), "brand_code", c).Val("brand_name"));
         Assert.Equal("Mobiles", Find(Items("GetGenCategory"), "cat_code", c).Val("cat_desc"));
         Assert.Equal("12", Find(Items("GetMstWarranty"), "brand_code", c).Val("wty"));
@@ -37,7 +36,7 @@ public class MasterDataTests
     public void LocationsAndShowroomNames()
     {
         string c = Db.Code();
-        Sql(@"insert into tbl_mst_location (loc_code,loc_name,arabic_name,phone,price_group,loc_type,loc_type2,`int2`,active) values
+        Db.Exec(@"insert into tbl_mst_location (loc_code,loc_name,arabic_name,phone,price_group,loc_type,loc_type2,`int2`,active) values
             (@p0,@p0,null,'011',2,'S','R',5,'Y'),(@p1,@p1,null,'012',1,'W','X',0,'Y'),(@p2,@p2,null,'013',1,'S','R',0,'N')", c + "R", c + "W", c + "C");
         var locs = Items("GetMstLocation");
         var r = Find(locs, "loc_code", c + "R");
@@ -53,7 +52,7 @@ public class MasterDataTests
     public void AllShowroomsSkipsDashPairs()
     {
         string c = Db.Code();
-        Sql("insert into tbl_all_showrooms values (@p0,'P1','-','x',@p1,'P3','-','y')", c + "A", c + "B");
+        Db.Exec("insert into tbl_all_showrooms values (@p0,'P1','-','x',@p1,'P3','-','y')", c + "A", c + "B");
         var items = Items("GetAllShowrooms");
         Assert.Equal("P1", Find(items, "phone", c + "A").Val("loc_name"));
         Assert.Equal("P3", Find(items, "phone", c + "B").Val("loc_name"));
@@ -64,8 +63,8 @@ public class MasterDataTests
     public void PolicyStatementsAndPolicies()
     {
         string c = Db.Code();
-        Sql("insert into tbl_policystatement values (@p0,'01','B1'),(@p0,'02','B2'),('other','03','B3')", c);
-        Sql("insert into tbl_mst_policystatement values (@p0,'Y','N','N')", c);
+        Db.Exec("insert into tbl_policystatement values (@p0,'01','B1'),(@p0,'02','B2'),('other','03','B3')", c);
+        Db.Exec("insert into tbl_mst_policystatement values (@p0,'Y','N','N')", c);
         var st = Items("GetMstPolicyStatement", ("user_type", c));
         Assert.Equal(new[] { "01", "02" }, st.Select(s => s.Val("cat_code")).OrderBy(x => x));
         var p = Items("GetMstpolicy", ("tblName", c)).Single();
@@ -78,7 +77,7 @@ public class MasterDataTests
     public void RangesMatchTypeAsSubstringAndDescriptionExactly()
     {
         string c = Db.Code();
-        Sql("insert into tbl_mst_ranges values (@p0,'d1',5,10,2),(@p0,'d2',1,2,null)", "pre" + c + "post");
+        Db.Exec("insert into tbl_mst_ranges values (@p0,'d1',5,10,2),(@p0,'d2',1,2,null)", "pre" + c + "post");
         var r = Items("GetMstRanges", ("type_code", c), ("description", "d1")).Single();
         Assert.Equal(("5", "10", "2"), (r.Val("range1"), r.Val("range2"), r.Val("given_value")));
         Assert.True(Site.Result("GetMstRanges", ("type_code", c), ("description", "d")).IsNil());
@@ -101,14 +100,14 @@ public class MasterDataTests
     public void SlidesAndShowroomSites()
     {
         string c = Db.Code();
-        Sql("insert into tbl_slides (slide_image_link,slide_link,active,title,`order`) values (concat('img/',@p0),'l','Y',@p0,3),('i','l','N',@p1,1)", c, c + "N");
+        Db.Exec("insert into tbl_slides (slide_image_link,slide_link,active,title,`order`) values (concat('img/',@p0),'l','Y',@p0,3),('i','l','N',@p1,1)", c, c + "N");
         string prefix = (string)Db.Scalar("select description from tbl_mst_ranges where type_code='webserverlocation'");
         var slides = Items("GetSlides");
         var s = Find(slides, "Title", c);
         Assert.Equal((prefix + "img/" + c, "3"), (s.Val("Slide_Image_link"), s.Val("Order")));
         Assert.Null(Find(slides, "Title", c + "N"));
-        Sql("insert into tbl_mst_location (loc_code,loc_name,phone,loc_type,loc_type2) values (@p0,'Site','021','S','R')", c);
-        Sql("insert into tbl_showrooms_sites values (@p0,'Homs','Main st','9:00','17:00','36.7','34.7','s.png')", c);
+        Db.Exec("insert into tbl_mst_location (loc_code,loc_name,phone,loc_type,loc_type2) values (@p0,'Site','021','S','R')", c);
+        Db.Exec("insert into tbl_showrooms_sites values (@p0,'Homs','Main st','9:00','17:00','36.7','34.7','s.png')", c);
         var site = Find(Items("GetShowroomsSites"), "Loc_code", c);
         Assert.Equal(("Homs", "Site", "021", "Main st", "36.7"), (site.Val("City_name"), site.Val("Loc_name"), site.Val("Phone"), site.Val("Address"), site.Val("Longitude")));
     }
@@ -117,8 +116,8 @@ public class MasterDataTests
     public void ImagePathOfStock()
     {
         string c = Db.Code();
-        Sql("insert into tbl_images (image_link,image_type) values (concat('/small/',@p0),'2'),(concat('/big/',@p0),'1')", c);
-        Sql("insert into tbl_stock_image select @p0, image_id from tbl_images where image_link like concat('%/',@p0)", c);
+        Db.Exec("insert into tbl_images (image_link,image_type) values (concat('/small/',@p0),'2'),(concat('/big/',@p0),'1')", c);
+        Db.Exec("insert into tbl_stock_image select @p0, image_id from tbl_images where image_link like concat('%/',@p0)", c);
         Assert.Equal("/big/" + c, Site.Result("GetImagePathByStkCode", ("stk_code", c)).Value);
     }
 
@@ -126,7 +125,7 @@ public class MasterDataTests
     public void UsersAndTheirIpList()
     {
         string c = Db.Code();
-        Sql("insert into tbl_mst_user values (@p0,'Ali','U018','S1','pw',@p1),(@p2,'Sami','U004','S2','pw','')", c, "10.9." + c, c + "B");
+        Db.Exec("insert into tbl_mst_user values (@p0,'Ali','U018','S1','pw',@p1),(@p2,'Sami','U004','S2','pw','')", c, "10.9." + c, c + "B");
         var u = Find(Items("GetMstUser"), "user_code", c);
         Assert.Equal(("Ali", "U018", "S1"), (u.Val("user_name"), u.Val("user_type"), u.Val("loc_code")));
         var ips = Site.Result("GetIPList").Value.Split(',');

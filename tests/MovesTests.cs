@@ -8,29 +8,28 @@ namespace DorviRa.Tests
     /// <summary>Group F: transfers, new serials, receipts, the day's transfer inquiry and accessory swaps.</summary>
     public class MovesTests
     {
-        static void Sql(string sql, params object[] v) => Db.Exec("showman", sql, v);
 
         static string Setting(string type) => (string)Db.Scalar("select description from tbl_mst_ranges where type_code=@p0", type);
 
         static string Loc(string type2, string code = null)
         {
             code ??= Db.Code("L");
-            Sql("insert ignore into tbl_mst_location (loc_code, loc_name, loc_type, loc_type2) values (@p0, @p0, 'S', @p1)", code, type2);
+            Db.Exec("insert ignore into tbl_mst_location (loc_code, loc_name, loc_type, loc_type2) values (@p0, @p0, 'S', @p1)", code, type2);
             return code;
         }
 
         static string Stock(string cat)
         {
             var stk = Db.Code("K");
-            Sql("insert into tbl_mst_stock (stk_code, stk_desc, cat_code, model_code) values (@p0, @p0, @p1, 'M1')", stk, cat);
+            Db.Exec("insert into tbl_mst_stock (stk_code, stk_desc, cat_code, model_code) values (@p0, @p0, @p1, 'M1')", stk, cat);
             return stk;
         }
 
         static string Serial(string stk, string loc, int daysOld = 0)
         {
             var sl = Db.Code("N");
-            Sql("insert into tbl_gen_warranty (mobile_slno, loc_code, stk_code, mobile_type, created_dt) values (@p0, @p1, @p2, 'SL', now() - interval @p3 day)", sl, loc, stk, daysOld);
-            Sql("insert into tbl_gen_stock_on_hand (loc_code, stk_code, mobile_type, qty) values (@p0, @p1, 'SL', 1) on duplicate key update qty = qty + 1", loc, stk);
+            Db.Exec("insert into tbl_gen_warranty (mobile_slno, loc_code, stk_code, mobile_type, created_dt) values (@p0, @p1, @p2, 'SL', now() - interval @p3 day)", sl, loc, stk, daysOld);
+            Db.Exec("insert into tbl_gen_stock_on_hand (loc_code, stk_code, mobile_type, qty) values (@p0, @p1, 'SL', 1) on duplicate key update qty = qty + 1", loc, stk);
             return sl;
         }
 
@@ -76,7 +75,7 @@ namespace DorviRa.Tests
             Assert.Equal(secondary + "," + to, Path(sl));
 
             var sold = Serial(stk, from);
-            Sql("update tbl_gen_warranty set mobile_type='SO' where mobile_slno=@p0", sold);
+            Db.Exec("update tbl_gen_warranty set mobile_type='SO' where mobile_slno=@p0", sold);
             Assert.Equal("NULL!!", Json(Site.Result("Transfer2", ("loc_code", to), ("SERIAL", sold)).Value).GetProperty("stk_code").GetString());
             Assert.Equal(from, LocOf(sold));
         }
@@ -124,8 +123,8 @@ namespace DorviRa.Tests
             void Trf(string from, string to, double days)
             {
                 var no = Db.Code("T").Substring(0, 9);
-                Sql("insert into tbl_str_transfer_hdr (trf_no, trn_dt, loc_code, remarks) values (@p0, @p1, @p2, 'r')", no, DateTime.Now.AddHours(8).AddDays(days), from);
-                Sql("insert into tbl_str_transfer_det (trf_no, mobile_slno, stk_code, qty, from_loc_code, to_loc_code) values (@p0, @p0, @p1, 1, @p2, @p3)", no, stk, from, to);
+                Db.Exec("insert into tbl_str_transfer_hdr (trf_no, trn_dt, loc_code, remarks) values (@p0, @p1, @p2, 'r')", no, DateTime.Now.AddHours(8).AddDays(days), from);
+                Db.Exec("insert into tbl_str_transfer_det (trf_no, mobile_slno, stk_code, qty, from_loc_code, to_loc_code) values (@p0, @p0, @p1, 1, @p2, @p3)", no, stk, from, to);
             }
             Trf(other, loc, 0); Trf(loc, other, 0); Trf(other, loc, -2);
 
@@ -140,7 +139,7 @@ namespace DorviRa.Tests
         {
             var main = Loc("V", Setting("general"));
             var shw = Loc("R"); var stk = Stock("02"); var user = Db.Code("U"); var old = Db.Code("O");
-            Sql("insert into tbl_mst_user (user_code, user_name) values (@p0, 'Rami')", user);
+            Db.Exec("insert into tbl_mst_user (user_code, user_name) values (@p0, 'Rami')", user);
             string Add(string oldSl, string newSl) => Site.Result("AddGenRequisition", ("value", JsonSerializer.Serialize(
                 new { Old_serial = oldSl, New_serial = newSl, From_loc_code = shw, From_user_code = user }))).Value;
 
@@ -157,7 +156,7 @@ namespace DorviRa.Tests
         public void GetGenRequisitionsByLoc_ListsTheLocationsSwaps()
         {
             var loc = Db.Code("L");
-            Sql("insert into tbl_str_requisition_acc (old_serial, new_serial, loc_code, trn_dt) values ('O1', 'N1', @p0, '2026-03-04 05:06:07')", loc);
+            Db.Exec("insert into tbl_str_requisition_acc (old_serial, new_serial, loc_code, trn_dt) values ('O1', 'N1', @p0, '2026-03-04 05:06:07')", loc);
             var r = Site.Result("GetGenRequisitionsByLoc", ("loc_code", loc)).Elements().Single();
             Assert.Equal(("O1", "N1", "2026-03-04 05:06:07Z"), (r.Val("Old_serial"), r.Val("New_serial"), r.Val("Trn_dt")));
             Assert.Empty(Site.Result("GetGenRequisitionsByLoc", ("loc_code", Db.Code("L"))).Elements());

@@ -15,7 +15,7 @@ namespace DorviRa.Tests
                 "selected_stock,offer_spec,item_count,val) values (@p0,curdate()-interval 10 day,curdate()+interval @p1 day,@p2," +
                 "'gift','BR1','STK1','08','Phones','STK1,STK2','Buy one, get a cover',2,12.5); select last_insert_id()",
                 desc, endDays, active).ToString();
-            foreach (var s in stks) Db.Exec("showman", "insert into tbl_mst_new_offer_det (offer_no,stk_code,qty,price) values (@p0,@p1,3,99.5)", no, s);
+            foreach (var s in stks) Db.Exec("insert into tbl_mst_new_offer_det (offer_no,stk_code,qty,price) values (@p0,@p1,3,99.5)", no, s);
             return no;
         }
 

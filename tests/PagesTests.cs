@@ -55,7 +55,6 @@ namespace DorviRa.Tests
         static string Open(string page, string loc, string user) =>
             page + "?loc_code=" + Uri.EscapeDataString(Enc.Encrypt(loc)) + "&user_code=" + Uri.EscapeDataString(Enc.Encrypt(user));
         static string Phone() => "09" + Random.Shared.Next(10000000, 99999999);
-        static void Exec(string sql, params object[] v) => Db.Exec("showman", sql, v); // Db.Exec(sql, "x") takes sql as the database
         static object NewCustomer(string phone) => Db.Scalar("INSERT INTO tbl_mst_customer (custm_name, phone1) VALUES ('Sami', @p0); SELECT LAST_INSERT_ID()", phone);
 
         [Theory]
@@ -79,7 +78,7 @@ namespace DorviRa.Tests
         static string Unit()
         {
             var unit = Db.Code("U");
-            Exec("INSERT IGNORE INTO tbl_mst_units_stock VALUES (@p0, 'رصيد', 'Y'), ('SYR3ABBILI1', 'عبيلي سيريتل', 'Y')", unit);
+            Db.Exec("INSERT IGNORE INTO tbl_mst_units_stock VALUES (@p0, 'رصيد', 'Y'), ('SYR3ABBILI1', 'عبيلي سيريتل', 'Y')", unit);
             return unit;
         }
 
@@ -114,7 +113,7 @@ namespace DorviRa.Tests
             string loc = Db.Code("L"), phone = Phone(), showroom = Db.Code("R");
             int total = 1000 + Fee(1000);
             Unit();
-            Exec("INSERT INTO tbl_mst_location (loc_code, loc_name) VALUES (@p0, 'Mazzeh'); INSERT INTO tbl_all_showrooms (Loc1, Phone1) VALUES (@p1, '011')", loc, showroom);
+            Db.Exec("INSERT INTO tbl_mst_location (loc_code, loc_name) VALUES (@p0, 'Mazzeh'); INSERT INTO tbl_all_showrooms (Loc1, Phone1) VALUES (@p1, '011')", loc, showroom);
             var id = Db.Scalar("INSERT INTO tbl_sal_units_request (custm_code, stk_code, qty, loc_code, created_dt) " +
                 "VALUES (@p0, 'SYR3ABBILI1', 1000, @p1, '2026-01-02 13:04:05'); SELECT LAST_INSERT_ID()", NewCustomer(phone), loc);
             var p = new WebForm("CentralEPaymentPrint.aspx?pid=" + id);
@@ -139,7 +138,7 @@ namespace DorviRa.Tests
         public void CentralEPaymentOffersLastRequestAndTakesOneADay()
         {
             string loc = Db.Code("L"), unit = Unit(), phone = Phone();
-            Exec("INSERT INTO tbl_sal_units_request (custm_code, stk_code, qty, loc_code, created_dt) VALUES (@p0, @p1, 3000, @p2, NOW())", NewCustomer(phone), unit, loc);
+            Db.Exec("INSERT INTO tbl_sal_units_request (custm_code, stk_code, qty, loc_code, created_dt) VALUES (@p0, @p1, 3000, @p2, NOW())", NewCustomer(phone), unit, loc);
             var p = Epay(loc, phone);
             Assert.Equal("آخر عملية دفع...", p.Text("lbl_Error"));
             Assert.Contains("alert-warning", p.Tag("lbl_Error"));
@@ -155,9 +154,9 @@ namespace DorviRa.Tests
         {
             string loc = Db.Code("L"), unit = Unit();
             WebForm p;
-            Exec("INSERT INTO tbl_mst_ranges (type_code, description, range1) VALUES ('adsloffer', 'every Nth request paid by us', 1)");
+            Db.Exec("INSERT INTO tbl_mst_ranges (type_code, description, range1) VALUES ('adsloffer', 'every Nth request paid by us', 1)");
             try { p = Confirm(loc, Phone(), unit, "7000").Post(("cb_urgent", "on"), ("cb_feed", "on"), ("btn_submit", "إرسال")); }
-            finally { Exec("DELETE FROM tbl_mst_ranges WHERE type_code = 'adsloffer'"); }
+            finally { Db.Exec("DELETE FROM tbl_mst_ranges WHERE type_code = 'adsloffer'"); }
             Assert.Equal("تمت عملية ارسال الطلب بنجاح...مبروك فاتورتك هالمرة علينا", p.Text("lbl_Success"));
             Assert.Equal(unit + " 7000 Y Y", Db.Scalar("SELECT concat_ws(' ', stk_code, qty, is_urgent, is_feed) FROM tbl_sal_units_request WHERE loc_code = @p0", loc));
             p = Confirm(loc, Phone(), unit, "7000");
@@ -171,10 +170,10 @@ namespace DorviRa.Tests
         public void CentralEPaymentTakesNoRequestsFromTheOffTime()
         {
             var hour = Db.Scalar("SELECT description FROM tbl_mst_ranges WHERE type_code = 'adslofftime'");
-            Exec("UPDATE tbl_mst_ranges SET description = '0' WHERE type_code = 'adslofftime'");
+            Db.Exec("UPDATE tbl_mst_ranges SET description = '0' WHERE type_code = 'adslofftime'");
             WebForm p;
             try { p = new WebForm(Open("CentralEPayment.aspx", "L1", "U1")); }
-            finally { Exec("UPDATE tbl_mst_ranges SET description = @p0 WHERE type_code = 'adslofftime'", hour); }
+            finally { Db.Exec("UPDATE tbl_mst_ranges SET description = @p0 WHERE type_code = 'adslofftime'", hour); }
             Assert.Equal("لا تستطيع ارسال الطلبات الآن", p.Text("lbl_Error"));
             Assert.DoesNotContain("<option", p.Html);
         }
@@ -188,7 +187,7 @@ namespace DorviRa.Tests
         public void CouponInvoiceSellsABlankCouponForAMonthAsAGift()
         {
             string serial = Db.Code("C"), loc = Db.Code("L");
-            Exec("INSERT INTO tbl_sal_coupon (coupon_slno) VALUES (@p0)", serial);
+            Db.Exec("INSERT INTO tbl_sal_coupon (coupon_slno) VALUES (@p0)", serial);
             Assert.Equal("Coupon Sale Done Successfuly", SellCoupon(serial, "5000", loc).Text("lbl_Success"));
             Assert.Equal("sold 5000 Sami 0933000000 U7 " + loc + " Y 1", Db.Scalar("SELECT concat_ws(' ', status, coupon_amount, sold_custm_name, sold_custm_phone, " +
                 "sold_by, sold_loc_code, Gift, valid_end_dt = sold_dt + INTERVAL 1 MONTH) FROM tbl_sal_coupon WHERE coupon_slno = @p0", serial));
@@ -202,7 +201,7 @@ namespace DorviRa.Tests
         public void CouponInvoiceRefusesUnknownSoldOrBadAmount(string status, string amount, string error)
         {
             var serial = Db.Code("C");
-            if (status != null) Exec("INSERT INTO tbl_sal_coupon (coupon_slno, status) VALUES (@p0, @p1)", serial, status);
+            if (status != null) Db.Exec("INSERT INTO tbl_sal_coupon (coupon_slno, status) VALUES (@p0, @p1)", serial, status);
             Assert.Equal(error, SellCoupon(serial, amount).Text("lbl_Error"));
             Assert.Equal(status, (string)Db.Scalar("SELECT status FROM tbl_sal_coupon WHERE coupon_slno = @p0", serial));
         }
@@ -215,7 +214,7 @@ namespace DorviRa.Tests
         static string User()
         {
             var user = Db.Code("U");
-            Exec("INSERT INTO tbl_mst_user (user_code, user_name, password) VALUES (@p0, 'rep', @p1)", user, Enc.Encrypt("secret"));
+            Db.Exec("INSERT INTO tbl_mst_user (user_code, user_name, password) VALUES (@p0, 'rep', @p1)", user, Enc.Encrypt("secret"));
             return user;
         }
 
@@ -250,7 +249,7 @@ namespace DorviRa.Tests
         static (string serial, string wty) Serial(string type, int days)
         {
             string serial = Db.Code("S"), model = Db.Code("M"), wty = Db.Code("W"), inv = Db.Code("I");
-            Exec("INSERT INTO tbl_mst_stock (stk_code, stk_desc, sel_price) VALUES (@p0, 'Warranty 24', 15000); INSERT INTO tbl_rel_warranty24_model VALUES (@p1, @p0); " +
+            Db.Exec("INSERT INTO tbl_mst_stock (stk_code, stk_desc, sel_price) VALUES (@p0, 'Warranty 24', 15000); INSERT INTO tbl_rel_warranty24_model VALUES (@p1, @p0); " +
                 "INSERT INTO tbl_gen_warranty (mobile_slno, model_code, mobile_type, wty_start_dt) VALUES (@p2, @p1, @p3, CURDATE() - INTERVAL @p4 DAY); " +
                 "INSERT INTO tbl_sal_invoice_hdr (inv_no, trn_dt, custm_code) VALUES (@p5, CURDATE() - INTERVAL @p4 DAY, 1000000); " +
                 "INSERT INTO tbl_sal_invoice_det (inv_no, mobile_slno) VALUES (@p5, @p2)", wty, model, serial, type, days, inv);

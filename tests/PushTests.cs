@@ -21,10 +21,10 @@ namespace DorviRa.Tests
         public void SendPushNotificationReachesTheRegisteredDevice()
         {
             var reg = Db.Code("REG");
-            Db.Exec("showman", "insert into tbl_mst_push_notification (reg_id, IMEI, mac_address, loc_code) values (@p0, '3569', 'AA:BB', 'L1')", reg);
+            Db.Exec("insert into tbl_mst_push_notification (reg_id, IMEI, mac_address, loc_code) values (@p0, '3569', 'AA:BB', 'L1')", reg);
             var answer = Site.Result("SendPushNotification", ("value", "New prices"), ("title", "Prices & offers"),
                 ("refresh_mst_stock", "1"), ("refresh_mst_stock_extra", "0")).Value;
-            Db.Exec("showman", "delete from tbl_mst_push_notification where reg_id = @p0", reg);
+            Db.Exec("delete from tbl_mst_push_notification where reg_id = @p0", reg);
             var form = Received(reg).Single();
             Assert.StartsWith("id=", answer);
             Assert.Equal("Prices & offers", Field(form, "title"));
@@ -49,7 +49,7 @@ namespace DorviRa.Tests
         public void SendPushNotificationByPhoneReachesTheCustomersDevice()
         {
             string phone = Db.Code("09"), token = Db.Code("TOK"), invoice = Db.Code("INV");
-            Db.Exec("showman", "insert into tbl_mst_customer (custm_name, phone1, reg_id) values ('Rami', @p0, @p1)", phone, token);
+            Db.Exec("insert into tbl_mst_customer (custm_name, phone1, reg_id) values ('Rami', @p0, @p1)", phone, token);
             var answer = Site.Result("SendPushNotificationByPhone", ("phone", phone), ("title_msg", "Invoice"),
                 ("body_msg", "Your invoice is ready"), ("invoice_no", invoice)).Value;
             var form = Received(token).Single();
@@ -68,7 +68,7 @@ namespace DorviRa.Tests
             Assert.Equal(count, JsonDocument.Parse(Site.Http.GetStringAsync(Gcm).Result).RootElement.GetArrayLength());
 
             string phone = Db.Code("09"), invoice = Db.Code("INV");
-            Db.Exec("showman", "insert into tbl_mst_customer (custm_name, phone1) values ('Rami', @p0)", phone);
+            Db.Exec("insert into tbl_mst_customer (custm_name, phone1) values ('Rami', @p0)", phone);
             Assert.Equal("Error=MissingRegistration", Site.Result("SendPushNotificationByPhone", ("phone", phone),
                 ("title_msg", "Invoice"), ("body_msg", "Ready"), ("invoice_no", invoice)).Value);
             Assert.Equal(invoice, Field(Received("").Last(), "invoice_no"));

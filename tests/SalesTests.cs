@@ -116,7 +116,7 @@ namespace DorviRa.Tests
             var r = Site.Result("GetMaxOfflineInvoiceHdrNo", ("loc_code", loc));
             Assert.Equal(("57", "NL"), (r.Val("Offline_inv_no"), r.Val("Remarks")));
             Add(loc, p + "63");
-            Db.Exec("showman", "insert into tbl_mst_push_notification (reg_id, IMEI, mac_address, loc_code) values (@p0, '', 'AA:BB', @p1)", user, loc);
+            Db.Exec("insert into tbl_mst_push_notification (reg_id, IMEI, mac_address, loc_code) values (@p0, '', 'AA:BB', @p1)", user, loc);
             r = Site.Result("GetMaxOfflineInvoiceHdrNo2", ("loc_code", loc), ("user_code", user), ("mac_address", "AA;BB"));
             Assert.Equal("63", r.Val("Offline_inv_no"));
             Assert.True(r.Elements().Single(e => e.Name.LocalName == "Remarks").IsNil());
@@ -128,7 +128,7 @@ namespace DorviRa.Tests
         public void UseCouponUsesASoldValidCouponOnce()
         {
             string c = Db.Code("C"), old = Db.Code("C");
-            Db.Exec("showman", "insert into tbl_sal_coupon (coupon_slno, coupon_amount, status, valid_end_dt) values (@p0, 5000, 'sold', now() + interval 1 day), (@p1, 5000, 'sold', now() - interval 1 day)", c, old);
+            Db.Exec("insert into tbl_sal_coupon (coupon_slno, coupon_amount, status, valid_end_dt) values (@p0, 5000, 'sold', now() + interval 1 day), (@p1, 5000, 'sold', now() - interval 1 day)", c, old);
             string use(string no) => Site.Result("UseCoupon", ("inv_no", "I1"), ("coupon_no", no)).Value;
             Assert.Equal("Use Coupon Done Successfully...Coupon Amount : 5000", use(c));
             Assert.Equal("Use Coupon Failed", use(c));
@@ -141,9 +141,9 @@ namespace DorviRa.Tests
         {
             string loc = Db.Code("L"), stk = Db.Code("K"), ret = Db.Code("R");
             var no = S(Add(loc, Off()), "Inv_no");
-            Db.Exec("showman", "insert into tbl_mst_stock (stk_code, stk_desc) values (@p0, 'Phone X')", stk);
-            Db.Exec("showman", "insert into tbl_sal_return_hdr (ret_no, trn_dt, loc_code, inv_no) values (@p0, now(), @p1, @p2)", ret, loc, no);
-            Db.Exec("showman", "insert into tbl_sal_return_det (ret_no, ret_line_no, inv_line_no, stk_code, cat_code, inv_qty, rev_amt) select @p0, 1, line_no, @p1, 'C1', 1, 900 from tbl_sal_invoice_det where inv_no=@p2", ret, stk, no);
+            Db.Exec("insert into tbl_mst_stock (stk_code, stk_desc) values (@p0, 'Phone X')", stk);
+            Db.Exec("insert into tbl_sal_return_hdr (ret_no, trn_dt, loc_code, inv_no) values (@p0, now(), @p1, @p2)", ret, loc, no);
+            Db.Exec("insert into tbl_sal_return_det (ret_no, ret_line_no, inv_line_no, stk_code, cat_code, inv_qty, rev_amt) select @p0, 1, line_no, @p1, 'C1', 1, 900 from tbl_sal_invoice_det where inv_no=@p2", ret, stk, no);
             var d = Site.Result("GetInvoiceReturnDets", ("loc_code", loc), ("date", "2000-01-01")).Elements().Single();
             Assert.Equal(("Phone X", "900", "1"), (d.Val("Stk_desc"), d.Val("Rev_Amt"), d.Val("Inv_Qty")));
         }

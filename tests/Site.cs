@@ -52,9 +52,9 @@ namespace DorviRa.Tests
                                        ";User ID=dorvira;Password=dorvira;Database=" + db + ";TreatTinyAsBoolean=false;AllowUserVariables=true";
 
         /// <summary>Runs SQL with @p0, @p1, … bound to the values.</summary>
-        public static int Exec(string sql, params object[] values) => Exec("showman", sql, values);
+        public static int Exec(string sql, params object[] values) => ExecIn("showman", sql, values);
 
-        public static int Exec(string db, string sql, params object[] values)
+        public static int ExecIn(string db, string sql, params object[] values)
         {
             using var c = new MySqlConnection(Cs(db)); c.Open();
             using var cmd = new MySqlCommand(sql, c);

@@ -8,12 +8,12 @@ namespace DorviRa.Tests;
 public class StockTests
 {
     static void Stock(string c, string desc, string cat, double price = 0, string model = null) =>
-        Sql("insert into tbl_mst_stock (stk_code,stk_desc,cat_code,sel_price,shelf_price,model_code,brand_code) values (@p0,@p1,@p2,@p3,@p3,@p4,@p4)", c, desc, cat, price, model);
+        Db.Exec("insert into tbl_mst_stock (stk_code,stk_desc,cat_code,sel_price,shelf_price,model_code,brand_code) values (@p0,@p1,@p2,@p3,@p3,@p4,@p4)", c, desc, cat, price, model);
     static void Loc(string c, int group = 1, string type2 = "R", string type = "S") =>
-        Sql("insert into tbl_mst_location (loc_code,loc_name,price_group,loc_type,loc_type2) values (@p0,@p0,@p1,@p2,@p3)", c, group, type, type2);
+        Db.Exec("insert into tbl_mst_location (loc_code,loc_name,price_group,loc_type,loc_type2) values (@p0,@p0,@p1,@p2,@p3)", c, group, type, type2);
     static void Wty(string sn, string loc, string stk, string type = "SL", int updAgo = 0, int start = -30) =>
-        Sql("insert into tbl_gen_warranty (mobile_slno,loc_code,stk_code,model_code,mobile_type,wty_start_dt,wty_end_dt,upd_dt) values (@p0,@p1,@p2,'M',@p3,now() + interval @p5 day,'2030-01-02',now() - interval @p4 day)", sn, loc, stk, type, updAgo, start);
-    static void OnHand(string loc, string stk, int qty) => Sql("insert into tbl_gen_stock_on_hand values (@p0,@p1,'SL',@p2)", loc, stk, qty);
+        Db.Exec("insert into tbl_gen_warranty (mobile_slno,loc_code,stk_code,model_code,mobile_type,wty_start_dt,wty_end_dt,upd_dt) values (@p0,@p1,@p2,'M',@p3,now() + interval @p5 day,'2030-01-02',now() - interval @p4 day)", sn, loc, stk, type, updAgo, start);
+    static void OnHand(string loc, string stk, int qty) => Db.Exec("insert into tbl_gen_stock_on_hand values (@p0,@p1,'SL',@p2)", loc, stk, qty);
     static string[] Codes(System.Xml.Linq.XElement[] items) => items.Select(i => i.Val("stk_code")).ToArray();
 
     [Fact]
@@ -38,7 +38,7 @@ public class StockTests
     {
         string c = Db.Code(); Loc(c);
         Stock(c + " A", "Galaxy " + c, "01", 150, c); OnHand(c, c + " A", 2);
-        Sql("update tbl_mst_stock set device_title='Title' where stk_code=@p0", c + " A");
+        Db.Exec("update tbl_mst_stock set device_title='Title' where stk_code=@p0", c + " A");
         var s = Items("GetStock", ("stk_code", c + " A"));
         Assert.Equal(("150", "Done"), (s[0].Val("sell_price"), s[1].Val("stk_code")));
         Assert.Equal("Galaxy " + c, Items("GetStockByModel", ("model_code", c), ("cat_code", "01")).Single().Val("stk_desc"));
@@ -64,7 +64,7 @@ public class StockTests
     {
         string c = Db.Code(); Loc(c);
         Stock(c + "P", "Phone", "01"); Stock(c + "S", "Fix (SRV)", "01"); Stock(c + "U", "Fix_(SRV)", "01"); Stock(c + "M", "Fix-(SRV)", "01");
-        Wty(c + "P0", c, c + "P"); Sql("insert into tbl_encrypted_serials values (@p0,'enc')", c + "P0");
+        Wty(c + "P0", c, c + "P"); Db.Exec("insert into tbl_encrypted_serials values (@p0,'enc')", c + "P0");
         for (int i = 0; i < 12; i++) { Wty(c + "S" + i, c, c + "S"); Wty(c + "M" + i, c, c + "M"); }
         Wty(c + "U0", c, c + "U");
         var rows = Items("GetGenWarranty", ("loc_code", c));
@@ -79,7 +79,7 @@ public class StockTests
     {
         string c = Db.Code(); Loc(c + "R"); Loc(c + "V", 2, "V"); Loc(c + "X", 4);
         Stock(c, "Phone", "01", 100);
-        Sql("update tbl_mst_stock set ws_price2=70 where stk_code=@p0", c);
+        Db.Exec("update tbl_mst_stock set ws_price2=70 where stk_code=@p0", c);
         Wty(c + "1", c + "R", c); Wty(c + "2", c + "V", c); Wty(c + "3", c + "X", c);
         Assert.Equal(new[] { "100", "70", "0" }, new[] { "1", "2", "3" }.Select(n => Site.Result("GetGenWarrantyBySerial", ("mobile_slno", c + n), ("loc_code", "")).Val("price")));
         Assert.True(Site.Result("GetGenWarrantyBySerial", ("mobile_slno", c + "9"), ("loc_code", "")).IsNil());
@@ -92,8 +92,8 @@ public class StockTests
     {
         string c = Db.Code(); Loc(c, 2);
         Stock(c + "A", "A", "01", 1500, c); Stock(c + "B", "B", "01", 900, c);
-        Sql("update tbl_mst_stock set shw_price2=sel_price+1 where model_code=@p0", c);
-        Sql("insert into tbl_mst_ranges (type_code,description,range1,range2) values ('searchprice',@p0,1000,2000)", c);
+        Db.Exec("update tbl_mst_stock set shw_price2=sel_price+1 where model_code=@p0", c);
+        Db.Exec("insert into tbl_mst_ranges (type_code,description,range1,range2) values ('searchprice',@p0,1000,2000)", c);
         Assert.Equal("2000", Find(Items("GetPrices"), "Description", c).Val("range2"));
         var p = Items("GetProductsByPrice", ("ID", c));
         Assert.Equal("1500", Find(p, "Stk_code", c + "A").Val("Shelf_price"));
@@ -107,7 +107,7 @@ public class StockTests
     public void DollarPriceAndStockInDollars()
     {
         string c = Db.Code(); Loc(c); Stock(c, "Phone", "01", 2500); OnHand(c, c, 2);
-        Sql("update tbl_mst_ranges set range1=1000 where type_code='dollarprice'");
+        Db.Exec("update tbl_mst_ranges set range1=1000 where type_code='dollarprice'");
         Assert.Equal("1000", Site.Result("GetDollarPrice").Value);
         var d = Items("GetMstStockDollar", ("loc_code", c)).Single();
         Assert.Equal((c, "2", "2500", "2.5"), (d.Val("stk_code"), d.Val("qty"), d.Val("price"), d.Val("dollar_price")));
@@ -118,18 +118,18 @@ public class StockTests
     {
         string c = Db.Code(), phone = "09" + c;
         Stock(c + "O", "Other", "01", 1000); Stock(c + "H", "High", "08", 5000); Stock(c, "App", "08", 1000);
-        Sql("insert into tbl_mst_stock (stk_code,cat_code,sel_price) values (@p0,'08',null)", c + "N");
-        Sql("insert into tbl_mst_customer (custm_name,phone1) values ('C',@p0)", phone);
-        Sql("insert into tbl_mst_ranges (type_code,description) values ('appofferstk',@p0)", c + "O");
-        Sql("update tbl_mst_ranges set range1=500, range2=2000 where type_code='appofferrange'; update tbl_mst_ranges set range1=7 where type_code='appdisconoffer'");
+        Db.Exec("insert into tbl_mst_stock (stk_code,cat_code,sel_price) values (@p0,'08',null)", c + "N");
+        Db.Exec("insert into tbl_mst_customer (custm_name,phone1) values ('C',@p0)", phone);
+        Db.Exec("insert into tbl_mst_ranges (type_code,description) values ('appofferstk',@p0)", c + "O");
+        Db.Exec("update tbl_mst_ranges set range1=500, range2=2000 where type_code='appofferrange'; update tbl_mst_ranges set range1=7 where type_code='appdisconoffer'");
         (string, string) Ask(string stk) { var r = Site.Soap("DiscountOnApp", ("phone1", phone), ("stk_code", stk)); return (r.Elements().First().IsNil() ? null : r.Val("DiscountOnAppResult"), r.Val("offer_no")); }
         Assert.Equal(("", "-1"), Ask(c + "O"));
         Assert.Equal(("", "-1"), Ask(c + "H"));
         Assert.Equal(("0", "-1"), Ask(c));
-        Sql("insert into tbl_sal_invoice_hdr (inv_no,custm_code,trn_dt) select @p0,custm_code,now() - interval 100 day from tbl_mst_customer where phone1=@p1", c, phone);
-        Sql("insert into tbl_sal_invoice_det (inv_no,stk_code) values (@p0,@p1)", c, c + "O");
+        Db.Exec("insert into tbl_sal_invoice_hdr (inv_no,custm_code,trn_dt) select @p0,custm_code,now() - interval 100 day from tbl_mst_customer where phone1=@p1", c, phone);
+        Db.Exec("insert into tbl_sal_invoice_det (inv_no,stk_code) values (@p0,@p1)", c, c + "O");
         Assert.Equal(("0", "-1"), Ask(c));
-        Sql("update tbl_sal_invoice_hdr set trn_dt=now() - interval 10 day where inv_no=@p0", c);
+        Db.Exec("update tbl_sal_invoice_hdr set trn_dt=now() - interval 10 day where inv_no=@p0", c);
         Assert.Equal(("7", "1"), Ask(c));
         Assert.Equal((null, "-1"), Ask(c + "N"));
     }
@@ -138,8 +138,8 @@ public class StockTests
     public void ServiceTotalOfTheDayOverLocationAndChildren()
     {
         string c = Db.Code();
-        Sql("insert into tbl_rel_loc values (@p0,@p1)", c, c + "K");
-        Sql(@"insert into tbl_ser_invoice_hdr (inv_no,loc_code,trn_dt,spare_charge_total,wksp_charge,labour_charge,maintenance_disc,shw_disc) values
+        Db.Exec("insert into tbl_rel_loc values (@p0,@p1)", c, c + "K");
+        Db.Exec(@"insert into tbl_ser_invoice_hdr (inv_no,loc_code,trn_dt,spare_charge_total,wksp_charge,labour_charge,maintenance_disc,shw_disc) values
             (@p0,@p1,'2020-03-04 09:00',100,20,30,10,5),(@p2,@p3,'2020-03-04 18:00',50,0,0,0,0),
             (@p4,@p1,'2020-03-05 09:00',1000,0,0,0,0),(@p5,@p6,'2020-03-04 09:00',1000,0,0,0,0)", c + "1", c, c + "2", c + "K", c + "3", c + "4", c + "Z");
         Assert.Equal("185", Site.Result("GetService", ("loc_code", c), ("date", "2020-03-04")).Value);
@@ -150,7 +150,7 @@ public class StockTests
     public void ServiceOrderStatusTexts()
     {
         string c = Db.Code();
-        Sql("insert into tbl_ser_order_hdr (ord_no,mobile_slno,status) values (@p0,@p1,8),(@p2,@p3,15)", c + "1", c + "S1", c + "2", c + "S2");
+        Db.Exec("insert into tbl_ser_order_hdr (ord_no,mobile_slno,status) values (@p0,@p1,8),(@p2,@p3,15)", c + "1", c + "S1", c + "2", c + "S2");
         (string, string) Ask(string so, string sn) { var r = Site.Soap("GetStatusBySOorSN", ("SO", so), ("SN", sn)); return (r.Val("GetStatusBySOorSNResult"), r.Val("Ar")); }
         Assert.Equal(("Waiting Customer Approval", "طلب الموافقة على الإصلاح"), Ask(c + "1", ""));
         Assert.Equal(("Delievered to Customer", "الزبون استلم الجهاز"), Ask("", c + "S2"));
@@ -161,7 +161,7 @@ public class StockTests
     public void UpdateLinkOnlyForAnotherVersion()
     {
         string c = Db.Code();
-        Sql("insert into tbl_mst_ver_link values (@p0,'2.1','http://apps/x.apk')", c);
+        Db.Exec("insert into tbl_mst_ver_link values (@p0,'2.1','http://apps/x.apk')", c);
         var r = Items("checkforupdateswithlink", ("text", "2.0"), ("id", c)).Single();
         Assert.Equal(("2.1", "http://apps/x.apk"), (r.Val("ord_no"), r.Val("mobile_slno")));
         Assert.Empty(Items("checkforupdateswithlink", ("text", "2.1"), ("id", c)));
