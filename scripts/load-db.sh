@@ -7,6 +7,6 @@ sql -e "CREATE USER IF NOT EXISTS '$DB_USER'@'%' IDENTIFIED BY '$DB_PASS'; CREAT
 GRANT ALL ON *.* TO '$DB_USER'@'%'; GRANT ALL ON *.* TO '$DB_USER'@'localhost';"
 for db in showman culture; do
   sql -e "DROP DATABASE IF EXISTS $db; CREATE DATABASE $db CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci;"
-  for f in "$ROOT/db/$db.sql" "$ROOT"/db/$db.*.sql; do [ -f "$f" ] && sql "$db" < "$f"; done
+  sql "$db" < "$ROOT/db/$db.sql"
 done
 true
