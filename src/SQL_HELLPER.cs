@@ -109,12 +109,12 @@ namespace DorviRa
             finally { comm.Parameters.Clear(); conn.Close(); }
         }
 
-        public static SqlDataReader DataReader(ref int error, string procediorname, SqlParameter[] commcoll = null, string db = "showman")
+        public static SqlDataReader DataReader(ref int error, string procediorname, SqlParameter[] commcoll, string type)
         {
             try
             {
                 SqlDataReader queryResultst = null;
-                error = AddConnection(procediorname, commcoll, db);
+                error = AddConnection(procediorname, commcoll, type);
                 if (error == 0)
                 {
                     try
