@@ -12,5 +12,5 @@ if [ -n "$need" ]; then
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
 fi
 for p in src/DorviRa.csproj stubs/SqlServer/SqlServer.csproj stubs/Gcm/Gcm.csproj tests/DorviRa.Tests.csproj; do
-  [ -f "$ROOT/$p" ] && dotnet build -nologo -v q "$ROOT/$p"
+  dotnet build -nologo -v q "$ROOT/$p"
 done

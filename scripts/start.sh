@@ -38,7 +38,7 @@ wait_for MariaDB mariadb --defaults-file="$RUN/my.cnf" -e "select 1"
 "$ROOT/scripts/load-db.sh"
 
 bg tds dotnet "$ROOT/stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll"
-[ -f "$ROOT/stubs/Gcm/bin/Debug/net10.0/Gcm.dll" ] && bg gcm dotnet "$ROOT/stubs/Gcm/bin/Debug/net10.0/Gcm.dll"
+bg gcm dotnet "$ROOT/stubs/Gcm/bin/Debug/net10.0/Gcm.dll"
 
 # the ASP.NET host, kept serving (Mono fault after an application domain unload: shared/DESIGN.md)
 rm -f "$ROOT/src/log.txt"
