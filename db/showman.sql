@@ -71,6 +71,9 @@ INSERT INTO tbl_mst_ranges (type_code, description, range1, range2, given_value)
  ('appinvocedate', 'app offer months', 3, NULL, NULL),
  ('dollarprice', 'USD', 1, NULL, NULL);             -- range1: local currency per dollar
 
+-- the stores that the settings above name
+INSERT INTO tbl_mst_location (loc_code, loc_name) VALUES ('S000', 'Main store'), ('W000', 'Wholesale store'), ('S001', 'Showroom store');
+
 DELIMITER //
 
 -- price of a stock at a location: price_group picks the column, loc_type2 R retail / V wholesale
@@ -101,7 +104,7 @@ END//
 -- latest service order by its number or by the device serial
 CREATE PROCEDURE spr_GetStatusBySOorSN(IN ord_no VARCHAR(20), IN mobile_slno VARCHAR(50))
 BEGIN
-  SELECT o.status FROM tbl_ser_order_hdr o WHERE o.ord_no = ord_no OR o.mobile_slno = mobile_slno ORDER BY o.trn_dt DESC LIMIT 1;
+  SELECT o.status FROM tbl_ser_order_hdr o WHERE (IFNULL(ord_no, '') <> '' AND o.ord_no = ord_no) OR (IFNULL(mobile_slno, '') <> '' AND o.mobile_slno = mobile_slno) ORDER BY o.trn_dt DESC LIMIT 1;
 END//
 
 -- the app's current version and download link, when it differs from the caller's
@@ -532,10 +535,8 @@ CREATE TABLE tbl_warranty24_customers (
   created_dt DATETIME NOT NULL
 );
 
--- Settings rows the pages read: the hour after which no payment requests are taken, and the amount choices of the
--- ABBILI credit units (range1 the amount, range2 the fee added to it; given_value 0 = one fee for all amounts).
-INSERT INTO tbl_mst_ranges (type_code, description, range1, range2, given_value)
-SELECT 'adslofftime', '24', NULL, NULL, NULL FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM tbl_mst_ranges WHERE type_code = 'adslofftime');
+-- Settings rows the pages read: the amount choices of the ABBILI credit units (range1 the amount, range2 the fee
+-- added to it; given_value 0 = one fee for all amounts).
 INSERT INTO tbl_mst_ranges (type_code, description, range1, range2, given_value)
 SELECT t.code, 'ABBILI', a.amount, a.amount DIV 10, 1
 FROM (SELECT 'SYR3ABBILI1' code UNION SELECT 'MTN3ABBILI1') t
@@ -626,7 +627,7 @@ DELIMITER //
 -- The device token of a customer's phone (mstcustomer.GetTokenByPhone): the customer app keeps it on the customer
 -- row (tbl_mst_customer.reg_id, spr_Insert_tbl_mst_customer_APP2017_2); the newest customer of that phone with one.
 -- No row when the phone has no device.
-CREATE OR REPLACE PROCEDURE spr_get_token_by_phone(phone VARCHAR(30))
+CREATE PROCEDURE spr_get_token_by_phone(phone VARCHAR(30))
   SELECT c.reg_id FROM tbl_mst_customer c
   WHERE c.phone1 = TRIM(phone) AND IFNULL(c.reg_id, '') <> ''
   ORDER BY c.custm_code DESC LIMIT 1//
@@ -636,7 +637,7 @@ DELIMITER ;
 -- Sales (group D) and customers, visits, expenses, devices, availability requests (group E).
 -- Procedure parameters carry the callers' names, so columns inside are always table-qualified.
 
-CREATE TABLE IF NOT EXISTS tbl_mst_customer (
+CREATE TABLE tbl_mst_customer (
   custm_code INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   custm_name VARCHAR(100),
   phone1 VARCHAR(30),
@@ -653,16 +654,16 @@ CREATE TABLE IF NOT EXISTS tbl_mst_customer (
   KEY (phone1)
 ) AUTO_INCREMENT = 1000001;
 -- The cash customer that invoices without a customer fall back to (@cash_custm_code).
-INSERT IGNORE INTO tbl_mst_customer (custm_code, custm_name) VALUES (1000000, 'Cash Customer');
+INSERT INTO tbl_mst_customer (custm_code, custm_name) VALUES (1000000, 'Cash Customer');
 
 -- Customers (dealers) assigned to a location, kept by head office.
-CREATE TABLE IF NOT EXISTS tbl_customer_location (
+CREATE TABLE tbl_customer_location (
   custm_code INT NOT NULL,
   loc_code VARCHAR(20) NOT NULL,
   PRIMARY KEY (custm_code, loc_code)
 );
 
-CREATE TABLE IF NOT EXISTS tbl_sal_invoice_hdr (
+CREATE TABLE tbl_sal_invoice_hdr (
   inv_no VARCHAR(30) NOT NULL PRIMARY KEY,
   trn_dt DATETIME NOT NULL,
   custm_code INT NOT NULL,
@@ -676,7 +677,7 @@ CREATE TABLE IF NOT EXISTS tbl_sal_invoice_hdr (
   invoice_no INT,
   KEY (loc_code, trn_dt), KEY (offline_inv_no), KEY (custm_code)
 );
-CREATE TABLE IF NOT EXISTS tbl_sal_invoice_det (
+CREATE TABLE tbl_sal_invoice_det (
   line_no INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   inv_no VARCHAR(30) NOT NULL,
   stk_code VARCHAR(50), cat_code VARCHAR(20), mobile_slno VARCHAR(50), model_code VARCHAR(50),
@@ -684,12 +685,12 @@ CREATE TABLE IF NOT EXISTS tbl_sal_invoice_det (
   KEY (inv_no), KEY (mobile_slno)
 );
 -- Reserved (not yet sold) invoices: same shape, no invoice_no.
-CREATE TABLE IF NOT EXISTS tbl_sal_resinvoice_hdr LIKE tbl_sal_invoice_hdr;
-ALTER TABLE tbl_sal_resinvoice_hdr DROP COLUMN IF EXISTS invoice_no;
-CREATE TABLE IF NOT EXISTS tbl_sal_resinvoice_det LIKE tbl_sal_invoice_det;
+CREATE TABLE tbl_sal_resinvoice_hdr LIKE tbl_sal_invoice_hdr;
+ALTER TABLE tbl_sal_resinvoice_hdr DROP COLUMN invoice_no;
+CREATE TABLE tbl_sal_resinvoice_det LIKE tbl_sal_invoice_det;
 ALTER TABLE tbl_sal_resinvoice_det MODIFY price DOUBLE NULL;
 
-CREATE TABLE IF NOT EXISTS tbl_sal_coupon (
+CREATE TABLE tbl_sal_coupon (
   coupon_slno VARCHAR(30) NOT NULL PRIMARY KEY,
   coupon_amount INT DEFAULT 0,
   status VARCHAR(10) NOT NULL DEFAULT 'blanc',   -- blanc, sold, used
@@ -700,14 +701,14 @@ CREATE TABLE IF NOT EXISTS tbl_sal_coupon (
 );
 
 -- Returns of sold lines (inv_line_no = tbl_sal_invoice_det.line_no).
-CREATE TABLE IF NOT EXISTS tbl_sal_return_hdr (
+CREATE TABLE tbl_sal_return_hdr (
   ret_no VARCHAR(30) NOT NULL PRIMARY KEY,
   trn_dt DATETIME NOT NULL,
   loc_code VARCHAR(20),
   inv_no VARCHAR(30),
   user_code VARCHAR(50)
 );
-CREATE TABLE IF NOT EXISTS tbl_sal_return_det (
+CREATE TABLE tbl_sal_return_det (
   ret_no VARCHAR(30) NOT NULL,
   ret_line_no INT NOT NULL,
   inv_line_no INT NOT NULL,
@@ -716,7 +717,7 @@ CREATE TABLE IF NOT EXISTS tbl_sal_return_det (
   PRIMARY KEY (ret_no, ret_line_no)
 );
 
-CREATE TABLE IF NOT EXISTS tbl_sal_visit (
+CREATE TABLE tbl_sal_visit (
   visit_code INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   custm_code INT NOT NULL,
   loc_code VARCHAR(20),
@@ -729,7 +730,7 @@ CREATE TABLE IF NOT EXISTS tbl_sal_visit (
   KEY (custm_code, visit_dt)
 );
 
-CREATE TABLE IF NOT EXISTS tbl_gen_expense (
+CREATE TABLE tbl_gen_expense (
   expense_id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   expense_value DOUBLE NOT NULL,
   expense_dt DATETIME NOT NULL,
@@ -743,7 +744,7 @@ CREATE TABLE IF NOT EXISTS tbl_gen_expense (
 
 -- Read by position (MstReg.GetMstReg): reg_id, IMEI, mac_address, loc_code first.
 -- Showman registers reg_id = user code with the machine's mac_address; phones their push token.
-CREATE TABLE IF NOT EXISTS tbl_mst_push_notification (
+CREATE TABLE tbl_mst_push_notification (
   reg_id VARCHAR(255) NOT NULL,
   IMEI VARCHAR(50),
   mac_address VARCHAR(50),
@@ -753,7 +754,7 @@ CREATE TABLE IF NOT EXISTS tbl_mst_push_notification (
 );
 
 -- Products a customer asked for and could not get (AvailabilityProducts): stock wanted, the one offered instead.
-CREATE TABLE IF NOT EXISTS tbl_availability_products (
+CREATE TABLE tbl_availability_products (
   id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   stk_code VARCHAR(50) NOT NULL,
   rep_stk_code VARCHAR(50),
@@ -765,14 +766,9 @@ CREATE TABLE IF NOT EXISTS tbl_availability_products (
 
 DELIMITER //
 
--- Field k (1-based) of a comma-separated detail line, trimmed; NULL past the last field.
-CREATE OR REPLACE FUNCTION sal_field(s TEXT, k INT) RETURNS VARCHAR(100) DETERMINISTIC
-RETURN IF(k > 1 + CHAR_LENGTH(s) - CHAR_LENGTH(REPLACE(s, ',', '')), NULL,
-          TRIM(SUBSTRING_INDEX(SUBSTRING_INDEX(s, ',', k), ',', -1)))//
-
 -- Writes the lines of @details ("mobile_slno, stk_code, qty, disc, final_price, offer_save,model_code,cat_code|"...)
 -- to the invoice (p_res = 0) or reserved-invoice (p_res = 1) detail table; price = final_price + disc + offer_save.
-CREATE OR REPLACE PROCEDURE sal_insert_lines(p_inv_no VARCHAR(30), p_details TEXT, p_res INT)
+CREATE PROCEDURE sal_insert_lines(p_inv_no VARCHAR(30), p_details TEXT, p_res INT)
 BEGIN
   DECLARE l TEXT;
   DECLARE q, d, f, o DOUBLE;
@@ -780,21 +776,21 @@ BEGIN
     SET l = SUBSTRING_INDEX(p_details, '|', 1);
     SET p_details = IF(LOCATE('|', p_details) > 0, SUBSTRING(p_details, LOCATE('|', p_details) + 1), '');
     IF TRIM(l) <> '' THEN
-      SET q = IFNULL(NULLIF(sal_field(l, 3), ''), 1), d = IFNULL(NULLIF(sal_field(l, 4), ''), 0),
-          f = IFNULL(NULLIF(sal_field(l, 5), ''), 0), o = IFNULL(NULLIF(sal_field(l, 6), ''), 0);
+      SET q = IFNULL(NULLIF(fn_list_item(l, 3), ''), 1), d = IFNULL(NULLIF(fn_list_item(l, 4), ''), 0),
+          f = IFNULL(NULLIF(fn_list_item(l, 5), ''), 0), o = IFNULL(NULLIF(fn_list_item(l, 6), ''), 0);
       IF p_res = 0 THEN
         INSERT INTO tbl_sal_invoice_det (inv_no, mobile_slno, stk_code, qty, disc, final_price, offer_save, model_code, cat_code, price)
-        VALUES (p_inv_no, sal_field(l, 1), sal_field(l, 2), q, d, f, o, sal_field(l, 7), sal_field(l, 8), f + d + o);
+        VALUES (p_inv_no, fn_list_item(l, 1), fn_list_item(l, 2), q, d, f, o, fn_list_item(l, 7), fn_list_item(l, 8), f + d + o);
       ELSE
         INSERT INTO tbl_sal_resinvoice_det (inv_no, mobile_slno, stk_code, qty, disc, final_price, offer_save, model_code, cat_code, price)
-        VALUES (p_inv_no, sal_field(l, 1), sal_field(l, 2), q, d, f, o, sal_field(l, 7), sal_field(l, 8), f + d + o);
+        VALUES (p_inv_no, fn_list_item(l, 1), fn_list_item(l, 2), q, d, f, o, fn_list_item(l, 7), fn_list_item(l, 8), f + d + o);
       END IF;
     END IF;
   END WHILE;
 END//
 
 -- The invoice's customer: @custm_code when given, else the customer of @cust_phone (added when new), else the cash customer.
-CREATE OR REPLACE PROCEDURE sal_resolve_customer(INOUT p_code INT, p_name VARCHAR(100), p_phone VARCHAR(30), p_cash INT, p_user VARCHAR(50))
+CREATE PROCEDURE sal_resolve_customer(INOUT p_code INT, p_name VARCHAR(100), p_phone VARCHAR(30), p_cash INT, p_user VARCHAR(50))
 BEGIN
   IF IFNULL(p_code, 0) <= 0 THEN
     IF TRIM(IFNULL(p_phone, '')) <> '' THEN
@@ -810,7 +806,7 @@ BEGIN
 END//
 
 -- A reserved invoice from the phone app; sent again (same offline number and location) it is not written twice.
-CREATE OR REPLACE PROCEDURE spr_insert_sales_resinvoice_offline_mob(
+CREATE PROCEDURE spr_insert_sales_resinvoice_offline_mob(
   cust_name VARCHAR(100), cust_phone VARCHAR(30), offline_inv_no VARCHAR(30), custm_code INT, disc_type DOUBLE,
   total_price DOUBLE, total_disc DOUBLE, total_final_price DOUBLE, shw_disc DOUBLE, redeem DOUBLE, pmt_amt DOUBLE,
   cash DOUBLE, earned_lty_pts DOUBLE, total_lty_pts DOUBLE, avail_kd DOUBLE, redeem_pts DOUBLE, pmt_mode VARCHAR(10),
@@ -835,7 +831,7 @@ BEGIN
 END//
 
 -- A sale from Showman or the phone app (remarks "reserve": a reserved invoice instead); not written twice.
-CREATE OR REPLACE PROCEDURE spr_insert_sales_invoice_offline_mob(
+CREATE PROCEDURE spr_insert_sales_invoice_offline_mob(
   cust_name VARCHAR(100), cust_phone VARCHAR(30), offline_inv_no VARCHAR(30), custm_code INT, disc_type DOUBLE,
   total_price DOUBLE, total_disc DOUBLE, total_final_price DOUBLE, shw_disc DOUBLE, redeem DOUBLE, pmt_amt DOUBLE,
   cash DOUBLE, earned_lty_pts DOUBLE, total_lty_pts DOUBLE, avail_kd DOUBLE, redeem_pts DOUBLE, pmt_mode VARCHAR(10),
@@ -866,7 +862,7 @@ BEGIN
 END//
 
 -- Showman corrects an invoice: totals, remarks, paper invoice number; given details replace its lines.
-CREATE OR REPLACE PROCEDURE spr_Update_Sales_Invoice_for_Showman(inv_no VARCHAR(30), total_final_price DOUBLE,
+CREATE PROCEDURE spr_Update_Sales_Invoice_for_Showman(inv_no VARCHAR(30), total_final_price DOUBLE,
   total_disc DOUBLE, remarks VARCHAR(500), invoice_no INT, details TEXT)
 BEGIN
   UPDATE tbl_sal_invoice_hdr h SET h.total_final_price = total_final_price, h.total_disc = total_disc,
@@ -879,7 +875,7 @@ BEGIN
 END//
 
 -- A sold coupon still in its validity is used once, on the invoice; its amount comes back.
-CREATE OR REPLACE PROCEDURE spr_use_coupon_for_showman(inv_no VARCHAR(30), coupon_no VARCHAR(30), INOUT coupon_amount INT)
+CREATE PROCEDURE spr_use_coupon_for_showman(inv_no VARCHAR(30), coupon_no VARCHAR(30), INOUT coupon_amount INT)
 BEGIN
   UPDATE tbl_sal_coupon c SET c.status = 'used', c.used_inv_no = inv_no, c.used_dt = NOW()
   WHERE c.coupon_slno = coupon_no AND c.status = 'sold' AND c.valid_end_dt >= NOW();
@@ -889,7 +885,7 @@ BEGIN
 END//
 
 -- Adds a customer unless one has the phone already; either way custm_code is that customer's.
-CREATE OR REPLACE PROCEDURE ADDnewCustomar4Showman_new(custm_name VARCHAR(100), phone1 VARCHAR(30), whatsapp VARCHAR(30),
+CREATE PROCEDURE ADDnewCustomar4Showman_new(custm_name VARCHAR(100), phone1 VARCHAR(30), whatsapp VARCHAR(30),
   INOUT custm_code VARCHAR(11))
 BEGIN
   SET custm_code = (SELECT MIN(c.custm_code) FROM tbl_mst_customer c WHERE c.phone1 = TRIM(phone1));
@@ -898,13 +894,13 @@ BEGIN
     SET custm_code = LAST_INSERT_ID();
   END IF;
 END//
-CREATE OR REPLACE PROCEDURE ADDnewCustomar4Showman(custm_name VARCHAR(100), phone1 VARCHAR(30), INOUT custm_code VARCHAR(11))
+CREATE PROCEDURE ADDnewCustomar4Showman(custm_name VARCHAR(100), phone1 VARCHAR(30), INOUT custm_code VARCHAR(11))
   CALL ADDnewCustomar4Showman_new(custm_name, phone1, NULL, custm_code)//
-CREATE OR REPLACE PROCEDURE spr_Insert_tbl_mst_customer_APP2017(custm_name VARCHAR(100), phone1 VARCHAR(30), INOUT custm_code VARCHAR(11))
+CREATE PROCEDURE spr_Insert_tbl_mst_customer_APP2017(custm_name VARCHAR(100), phone1 VARCHAR(30), INOUT custm_code VARCHAR(11))
   CALL ADDnewCustomar4Showman_new(custm_name, phone1, NULL, custm_code)//
 
 -- The customer app: adds the customer as above and keeps ID, the phone's push token, on the row; @not says which.
-CREATE OR REPLACE PROCEDURE spr_Insert_tbl_mst_customer_APP2017_2(ID VARCHAR(255), custm_name VARCHAR(100), phone1 VARCHAR(30),
+CREATE PROCEDURE spr_Insert_tbl_mst_customer_APP2017_2(ID VARCHAR(255), custm_name VARCHAR(100), phone1 VARCHAR(30),
   INOUT custm_code VARCHAR(11), INOUT `not` VARCHAR(1000))
 BEGIN
   DECLARE found INT DEFAULT (SELECT COUNT(*) FROM tbl_mst_customer c WHERE c.phone1 = TRIM(phone1));
@@ -916,13 +912,13 @@ BEGIN
 END//
 
 -- Two rows: customers with the phone, and how many of them have a device to notify.
-CREATE OR REPLACE PROCEDURE spr_count_customer_mabcoapp(phone1 VARCHAR(30))
+CREATE PROCEDURE spr_count_customer_mabcoapp(phone1 VARCHAR(30))
   SELECT COUNT(*) FROM tbl_mst_customer c WHERE c.phone1 = TRIM(phone1)
   UNION ALL
   SELECT COUNT(*) FROM tbl_mst_customer c WHERE c.phone1 = TRIM(phone1) AND IFNULL(c.reg_id, '') <> ''//
 
 -- A visit of a sales rep to a customer; the same visit synced again is not written twice (0 rows).
-CREATE OR REPLACE PROCEDURE spr_InertVisitForLocation_mob(custm_code INT, loc_code VARCHAR(20), visit_dt VARCHAR(30),
+CREATE PROCEDURE spr_InertVisitForLocation_mob(custm_code INT, loc_code VARCHAR(20), visit_dt VARCHAR(30),
   visit_duration INT, created_by VARCHAR(50), visit_code INT, latitude DOUBLE, longitude DOUBLE)
 BEGIN
   DECLARE d DATETIME DEFAULT CAST(REPLACE(REPLACE(TRIM(visit_dt), 'T', ' '), 'Z', '') AS DATETIME);
@@ -932,13 +928,13 @@ BEGIN
     AND v.loc_code = loc_code AND v.visit_dt = d AND v.created_by <=> created_by);
 END//
 
-CREATE OR REPLACE PROCEDURE spr_insert_expense(loc_code VARCHAR(20), value DOUBLE, reson VARCHAR(500), pact CHAR(1),
+CREATE PROCEDURE spr_insert_expense(loc_code VARCHAR(20), value DOUBLE, reson VARCHAR(500), pact CHAR(1),
   `first` CHAR(1), r_expense CHAR(1))
   INSERT INTO tbl_gen_expense (expense_value, expense_dt, loc_code, reson, pact, `first`, r_expense)
   VALUES (value, NOW(), loc_code, reson, pact, `first`, r_expense)//
 
 -- A device registers for pushes; registering the same device again only moves it to the new location.
-CREATE OR REPLACE PROCEDURE spr_insert_tbl_mst_push_notification(reg_id VARCHAR(255), IMEI VARCHAR(50), mac_address VARCHAR(50),
+CREATE PROCEDURE spr_insert_tbl_mst_push_notification(reg_id VARCHAR(255), IMEI VARCHAR(50), mac_address VARCHAR(50),
   loc_code VARCHAR(20))
 BEGIN
   IF EXISTS (SELECT 1 FROM tbl_mst_push_notification p WHERE p.reg_id = reg_id AND p.IMEI <=> IMEI AND p.mac_address <=> mac_address) THEN

@@ -50,32 +50,29 @@ namespace DorviRa
                     // counter, so entries are packed with no gaps.
                     if (ds.Tables[0].Rows[i][0].ToString()!="-")
                     {
-                        // Column 0 is passed as the phone argument and column 1 as loc_name, so
-                        // the constructor's (phone, loc_name) order decides which field each
-                        // column lands in.
-                        AllShowrooms item = new AllShowrooms(ds.Tables[0].Rows[i][0].ToString(),
-                                            ds.Tables[0].Rows[i][1].ToString());
+                        AllShowrooms item = new AllShowrooms(ds.Tables[0].Rows[i][1].ToString(),
+                                            ds.Tables[0].Rows[i][0].ToString());
                         result[counter] = item;
                         counter++;
                     }
                     if (ds.Tables[0].Rows[i][2].ToString() != "-")
                     {
-                        AllShowrooms item1 = new AllShowrooms(ds.Tables[0].Rows[i][2].ToString(),
-                                            ds.Tables[0].Rows[i][3].ToString());
+                        AllShowrooms item1 = new AllShowrooms(ds.Tables[0].Rows[i][3].ToString(),
+                                            ds.Tables[0].Rows[i][2].ToString());
                         result[counter] = item1;
                         counter++;
                     }
                     if (ds.Tables[0].Rows[i][4].ToString() != "-")
                     {
-                        AllShowrooms item2 = new AllShowrooms(ds.Tables[0].Rows[i][4].ToString(),
-                                            ds.Tables[0].Rows[i][5].ToString());
+                        AllShowrooms item2 = new AllShowrooms(ds.Tables[0].Rows[i][5].ToString(),
+                                            ds.Tables[0].Rows[i][4].ToString());
                         result[counter] = item2;
                         counter++;
                     }
                     if (ds.Tables[0].Rows[i][6].ToString() != "-")
                     {
-                        AllShowrooms item3 = new AllShowrooms(ds.Tables[0].Rows[i][6].ToString(),
-                                            ds.Tables[0].Rows[i][7].ToString());
+                        AllShowrooms item3 = new AllShowrooms(ds.Tables[0].Rows[i][7].ToString(),
+                                            ds.Tables[0].Rows[i][6].ToString());
                         result[counter] = item3;
                         counter++;
                     }
@@ -105,7 +102,7 @@ namespace DorviRa
         {
             int status = 0;
             string sql = @"SELECT isnull(SUM(spare_charge_total+wksp_charge+labour_charge-maintenance_disc-tbl_ser_invoice_hdr.shw_disc),0) 
-                    FROM tbl_ser_invoice_hdr LEFT JOIN tbl_Rel_Loc ON tbl_ser_invoice_hdr.loc_code=tbl_Rel_Loc.parent  
+                    FROM tbl_ser_invoice_hdr
                     WHERE (tbl_ser_invoice_hdr.loc_code in (select child from tbl_Rel_Loc where parent='" + SqlText(loc_code) + @"')  or tbl_ser_invoice_hdr.loc_code='" + SqlText(loc_code) + @"' ) 
 										AND DATEDIFF(day,trn_dt,'"+SqlText(date)+@"')=0";
             object result_obj = SQL_HELLPER.Scalar(ref status, sql, db: "showman");

@@ -23,21 +23,18 @@ namespace DorviRa
         [DataMember]
         public string Notes { get; set; }
 
-        public AvailabilityProducts() { }
-
         /// <summary>
-        /// True when the request row was written. A Created_dt that is not a date takes the server's time.
+        /// True when the request row was written.
         /// </summary>
         public static bool AddAvailabilityProducts(string stk_code, string rep_stk_code, string loc_code, string created_by, string created_dt, string notes)
         {
             int rowAffected = 0;
-            DateTime dt;
             SqlParameter[] prm = new SqlParameter[] {
                 new SqlParameter("@stk_code", (object)stk_code ?? DBNull.Value),
                 new SqlParameter("@rep_stk_code", (object)rep_stk_code ?? DBNull.Value),
                 new SqlParameter("@loc_code", (object)loc_code ?? DBNull.Value),
                 new SqlParameter("@created_by", (object)created_by ?? DBNull.Value),
-                new SqlParameter("@created_dt", DateTime.TryParse(created_dt, out dt) ? dt : DateTime.Now),
+                new SqlParameter("@created_dt", (object)created_dt ?? DBNull.Value),
                 new SqlParameter("@notes", (object)notes ?? DBNull.Value)
             };
             return SQL_HELLPER.Nou_Query(ref rowAffected, "insert into tbl_availability_products (stk_code, rep_stk_code, loc_code, created_by, created_dt, notes) values (@stk_code, @rep_stk_code, @loc_code, @created_by, @created_dt, @notes)", prm, "showman") > 0;

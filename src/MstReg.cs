@@ -34,8 +34,7 @@ namespace DorviRa
 
 
         /// <summary>
-        /// Only the last row survives: each loop pass replaces output with a new one-element array,
-        /// so the result has at most one entry, or is null with no rows.
+        /// One entry per row of tbl_mst_push_notification, or null with no rows.
         /// </summary>
         public static MstReg[] GetMstReg()
         {
@@ -46,15 +45,15 @@ namespace DorviRa
             DataSet dsInvoice = SQL_HELLPER.Data_Set(ref rowAffected, "select * from tbl_mst_push_notification;", null, "showman");
             if (Controool.CheckDataSet(dsInvoice) == true)
             {
+                output = new MstReg[dsInvoice.Tables[0].Rows.Count];
                 for (int i = 0; i < dsInvoice.Tables[0].Rows.Count; i++)
                 {
                     // Columns are read by position, so this depends on the column order of
                     // tbl_mst_push_notification.
-                    output = new MstReg[]{ new MstReg(dsInvoice.Tables[0].Rows[i][0].ToString(), 
+                    output[i] = new MstReg(dsInvoice.Tables[0].Rows[i][0].ToString(), 
                                 dsInvoice.Tables[0].Rows[i][1].ToString(),
                                 dsInvoice.Tables[0].Rows[i][2].ToString(), 
-                                dsInvoice.Tables[0].Rows[i][3].ToString())
-                    };
+                                dsInvoice.Tables[0].Rows[i][3].ToString());
 
                 }
             }

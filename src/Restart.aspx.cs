@@ -159,7 +159,7 @@ namespace DorviRa
                         {
                             lbl_success.Visible = false;
                             lbl_Error.Visible = true;
-                            lbl_Error.Text = "Something went wrong please contact IT! " + ex.Message;
+                            lbl_Error.Text = "Something went wrong please contact IT! " + service.Status.ToString() + " " + ex.Message;
                         
                             return;
                         }

@@ -10,7 +10,7 @@ using System.Xml.Linq;
 
 namespace Microsoft.Web.Administration
 {
-    public enum ObjectState { Starting, Started, Stopping, Stopped, Unknown }
+    public enum ObjectState { Started, Stopped }
 
     public class ServerManager
     {

@@ -8,7 +8,7 @@ using System.Xml.Linq;
 
 namespace System.ServiceProcess
 {
-    public enum ServiceControllerStatus { Stopped = 1, StartPending, StopPending, Running, ContinuePending, PausePending, Paused }
+    public enum ServiceControllerStatus { Stopped, StopPending, Running }
 
     public class ServiceController
     {

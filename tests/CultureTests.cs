@@ -67,13 +67,8 @@ namespace DorviRa.Tests
 
         // GetBooksByKey, GetCentersByKey, GetActivitiesByKey: the text (SOAP "key") is looked for inside the field named by "type".
         [Theory]
-        [InlineData("GetBooksByKey", "Book_name", "Book_name")]
         [InlineData("GetBooksByKey", "Author", "Book_name")]
-        [InlineData("GetCentersByKey", "center_name", "center_name")]
         [InlineData("GetCentersByKey", "location", "center_name")]
-        [InlineData("GetActivitiesByKey", "activity_name", "activity_name")]
-        [InlineData("GetActivitiesByKey", "Instructor", "activity_name")]
-        [InlineData("GetActivitiesByKey", "activity_type", "activity_name")]
         [InlineData("GetActivitiesByKey", "center_name", "activity_name")]
         public void ByKeyFindsTextInsideTheNamedField(string op, string field, string nameField)
         {

@@ -12,7 +12,6 @@ public class MasterDataTests
         var r = Site.Result(op, a);
         return r.IsNil() ? new XElement[0] : r.Elements().Where(e => !e.IsNil()).ToArray();
     }
-    // Db.Exec("sql", "text", ...) would pick Db.Exec(db, sql, values)
     internal static XElement Find(XElement[] items, string field, string value) => items.FirstOrDefault(i => i.Val(field) == value);
 
     [Fact]
@@ -54,9 +53,9 @@ public class MasterDataTests
         string c = Db.Code();
         Db.Exec("insert into tbl_all_showrooms values (@p0,'P1','-','x',@p1,'P3','-','y')", c + "A", c + "B");
         var items = Items("GetAllShowrooms");
-        Assert.Equal("P1", Find(items, "phone", c + "A").Val("loc_name"));
-        Assert.Equal("P3", Find(items, "phone", c + "B").Val("loc_name"));
-        Assert.DoesNotContain(items, i => i.Val("phone") == "-");
+        Assert.Equal("P1", Find(items, "loc_name", c + "A").Val("phone"));
+        Assert.Equal("P3", Find(items, "loc_name", c + "B").Val("phone"));
+        Assert.DoesNotContain(items, i => i.Val("loc_name") == "-");
     }
 
     [Fact]

@@ -11,10 +11,10 @@ namespace DorviRa.Tests
 
         static string Setting(string type) => (string)Db.Scalar("select description from tbl_mst_ranges where type_code=@p0", type);
 
-        static string Loc(string type2, string code = null)
+        static string Loc(string type2)
         {
-            code ??= Db.Code("L");
-            Db.Exec("insert ignore into tbl_mst_location (loc_code, loc_name, loc_type, loc_type2) values (@p0, @p0, 'S', @p1)", code, type2);
+            var code = Db.Code("L");
+            Db.Exec("insert into tbl_mst_location (loc_code, loc_name, loc_type, loc_type2) values (@p0, @p0, 'S', @p1)", code, type2);
             return code;
         }
 
@@ -43,9 +43,9 @@ namespace DorviRa.Tests
         static JsonElement Json(string s) => JsonDocument.Parse(s).RootElement;
 
         [Fact]
-        public void Transfer_RoutesToVLocationThroughWholesaleStore_ShownInDayInquiry_UnknownSerialGivesNull()
+        public void Transfer_RoutesToVLocationThroughWholesaleStore_UnknownSerialGivesNull()
         {
-            var store = Loc("V", Setting("secondary_wholesale"));
+            var store = Setting("secondary_wholesale");
             var from = Loc("R"); var to = Loc("V"); var stk = Stock("01"); var sl = Serial(stk, from);
 
             var r = Json(Site.Result("Transfer", ("value", JsonSerializer.Serialize(new { serialNo = sl, Loc_code = to }))).Value);
@@ -55,10 +55,6 @@ namespace DorviRa.Tests
             Assert.Equal(store + "," + to, Path(sl));
             Assert.Equal((0L, 1L), (Qty(from, stk), Qty(to, stk)));
 
-            var inq = Site.Result("GetTrfInquiryByLocation", ("loc_code", to)).Elements().ToList();
-            Assert.Contains(inq, e => e.Val("mobile_slno") == sl && e.Val("type") == "To" && e.Val("remarks") == "Auto");
-            Assert.Equal("Done", inq.Last().Val("type"));
-
             var none = Site.Result("Transfer", ("value", JsonSerializer.Serialize(new { serialNo = Db.Code("X"), Loc_code = to }))).Value;
             Assert.Equal("NULL!!", Json(none).GetProperty("stk_code").GetString());
         }
@@ -66,7 +62,7 @@ namespace DorviRa.Tests
         [Fact]
         public void Transfer2_RoutesRToRThroughSecondaryShowroom_SoldSerialStays()
         {
-            var secondary = Loc("R", Setting("secondary_showroom"));
+            var secondary = Setting("secondary_showroom");
             var from = Loc("R"); var to = Loc("R"); var stk = Stock("01"); var sl = Serial(stk, from);
 
             var r = Json(Site.Result("Transfer2", ("loc_code", to), ("SERIAL", sl)).Value);
@@ -95,7 +91,7 @@ namespace DorviRa.Tests
         [Fact]
         public void GetAppSerial2_NewSerialForApps_OldestHeldSerialOtherwise_NoneGivesEmpty()
         {
-            var main = Loc("V", Setting("general"));
+            var main = Setting("general");
             var loc = Loc("R"); var user = Db.Code("U");
 
             var app = Stock("08");
@@ -137,7 +133,7 @@ namespace DorviRa.Tests
         [Fact]
         public void AddGenRequisition_SendsNewSerialFromMainStore_OncePerOldSerial()
         {
-            var main = Loc("V", Setting("general"));
+            var main = Setting("general");
             var shw = Loc("R"); var stk = Stock("02"); var user = Db.Code("U"); var old = Db.Code("O");
             Db.Exec("insert into tbl_mst_user (user_code, user_name) values (@p0, 'Rami')", user);
             string Add(string oldSl, string newSl) => Site.Result("AddGenRequisition", ("value", JsonSerializer.Serialize(

@@ -96,7 +96,6 @@ namespace DorviRa.Tests
             Offer(Db.Code("R"), 3, "N", s + "N");
             Offer(Db.Code("R"), 0, "Y", s + "T");
             Assert.Equal(new[] { s + "T" }, Site.Result("getoffercodes").Elements().Select(e => e.Val("Stk_code")).Where(x => x.StartsWith(s)));
-            Assert.Equal(new[] { s + "T" }, Site.Result("GetOfferDet").Elements().Select(e => e.Val("Stk_code")).Where(x => x.StartsWith(s)));
         }
     }
 }

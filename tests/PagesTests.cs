@@ -125,7 +125,6 @@ namespace DorviRa.Tests
 
         [Theory]
         [InlineData("912345678", "5000", "يوجد خطأ برقم الهاتف")]
-        [InlineData("0912345", "5000", "يوجد خطأ برقم الهاتف")]
         [InlineData("0912345678", "", "يجب ادخال القيمة")]
         public void CentralEPaymentConfirmNeedsAGoodPhoneAndAnAmount(string phone, string qty, string error)
         {

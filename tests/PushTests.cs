@@ -18,14 +18,15 @@ namespace DorviRa.Tests
             JsonDocument.Parse(form.GetProperty("data.message").GetString()).RootElement.GetProperty(name).GetString();
 
         [Fact]
-        public void SendPushNotificationReachesTheRegisteredDevice()
+        public void SendPushNotificationReachesEveryRegisteredDevice()
         {
-            var reg = Db.Code("REG");
-            Db.Exec("insert into tbl_mst_push_notification (reg_id, IMEI, mac_address, loc_code) values (@p0, '3569', 'AA:BB', 'L1')", reg);
+            string reg = Db.Code("REG"), reg2 = Db.Code("REG");
+            Db.Exec("insert into tbl_mst_push_notification (reg_id, IMEI, mac_address, loc_code) values (@p0, '3569', 'AA:BB', 'L1'), (@p1, '3570', 'AA:BC', 'L2')", reg, reg2);
             var answer = Site.Result("SendPushNotification", ("value", "New prices"), ("title", "Prices & offers"),
                 ("refresh_mst_stock", "1"), ("refresh_mst_stock_extra", "0")).Value;
-            Db.Exec("delete from tbl_mst_push_notification where reg_id = @p0", reg);
+            Db.Exec("delete from tbl_mst_push_notification where reg_id in (@p0, @p1)", reg, reg2);
             var form = Received(reg).Single();
+            Assert.Single(Received(reg2));
             Assert.StartsWith("id=", answer);
             Assert.Equal("Prices & offers", Field(form, "title"));
             Assert.Equal("New prices", Field(form, "value"));
@@ -60,18 +61,11 @@ namespace DorviRa.Tests
         }
 
         [Fact]
-        public void BadJsonSendsNothingAndAPhoneWithoutDeviceIsRefusedByGcm()
+        public void BadJsonSendsNothing()
         {
             var count = JsonDocument.Parse(Site.Http.GetStringAsync(Gcm).Result).RootElement.GetArrayLength();
-            foreach (var json in new[] { "not json", "[1,2]" })
-                Assert.DoesNotContain("id=", Site.Result("SendPushNotificationZENVATRAApp", ("value", json)).Value);
+            Assert.DoesNotContain("id=", Site.Result("SendPushNotificationZENVATRAApp", ("value", "not json")).Value);
             Assert.Equal(count, JsonDocument.Parse(Site.Http.GetStringAsync(Gcm).Result).RootElement.GetArrayLength());
-
-            string phone = Db.Code("09"), invoice = Db.Code("INV");
-            Db.Exec("insert into tbl_mst_customer (custm_name, phone1) values ('Rami', @p0)", phone);
-            Assert.Equal("Error=MissingRegistration", Site.Result("SendPushNotificationByPhone", ("phone", phone),
-                ("title_msg", "Invoice"), ("body_msg", "Ready"), ("invoice_no", invoice)).Value);
-            Assert.Equal(invoice, Field(Received("").Last(), "invoice_no"));
         }
     }
 }

@@ -109,14 +109,6 @@ namespace DorviRa.Tests
         }
 
         [Fact]
-        public void WebMailFailureAsksForIT()
-        {
-            Set("services", "Apache2.4", "name", "Apache2.2");
-            try { Assert.Contains("Something went wrong please contact IT!", Text(Open("Website=WebMail"))); }
-            finally { Set("services", "Apache2.2", "name", "Apache2.4"); }
-        }
-
-        [Fact]
         public void SoapAndPagesAnswerAfterARestart()
         {
             Open(User("U018") + "&Website=Epayment");

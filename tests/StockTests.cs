@@ -138,11 +138,11 @@ public class StockTests
     public void ServiceTotalOfTheDayOverLocationAndChildren()
     {
         string c = Db.Code();
-        Db.Exec("insert into tbl_rel_loc values (@p0,@p1)", c, c + "K");
+        Db.Exec("insert into tbl_rel_loc values (@p0,@p1),(@p0,@p2)", c, c + "K", c + "L");
         Db.Exec(@"insert into tbl_ser_invoice_hdr (inv_no,loc_code,trn_dt,spare_charge_total,wksp_charge,labour_charge,maintenance_disc,shw_disc) values
-            (@p0,@p1,'2020-03-04 09:00',100,20,30,10,5),(@p2,@p3,'2020-03-04 18:00',50,0,0,0,0),
-            (@p4,@p1,'2020-03-05 09:00',1000,0,0,0,0),(@p5,@p6,'2020-03-04 09:00',1000,0,0,0,0)", c + "1", c, c + "2", c + "K", c + "3", c + "4", c + "Z");
-        Assert.Equal("185", Site.Result("GetService", ("loc_code", c), ("date", "2020-03-04")).Value);
+            (@p0,@p1,'2020-03-04 09:00',100,20,30,10,5),(@p2,@p3,'2020-03-04 18:00',50,0,0,0,0),(@p7,@p8,'2020-03-04 10:00',20,0,0,0,0),
+            (@p4,@p1,'2020-03-05 09:00',1000,0,0,0,0),(@p5,@p6,'2020-03-04 09:00',1000,0,0,0,0)", c + "1", c, c + "2", c + "K", c + "3", c + "4", c + "Z", c + "5", c + "L");
+        Assert.Equal("205", Site.Result("GetService", ("loc_code", c), ("date", "2020-03-04")).Value);
         Assert.Equal("0", Site.Result("GetService", ("loc_code", c), ("date", "2020-03-06")).Value);
     }
 
@@ -151,6 +151,7 @@ public class StockTests
     {
         string c = Db.Code();
         Db.Exec("insert into tbl_ser_order_hdr (ord_no,mobile_slno,status) values (@p0,@p1,8),(@p2,@p3,15)", c + "1", c + "S1", c + "2", c + "S2");
+        Db.Exec("insert into tbl_ser_order_hdr (ord_no,mobile_slno,status,trn_dt) values (@p0,'',13,now() + interval 1 day)", c + "E");
         (string, string) Ask(string so, string sn) { var r = Site.Soap("GetStatusBySOorSN", ("SO", so), ("SN", sn)); return (r.Val("GetStatusBySOorSNResult"), r.Val("Ar")); }
         Assert.Equal(("Waiting Customer Approval", "طلب الموافقة على الإصلاح"), Ask(c + "1", ""));
         Assert.Equal(("Delievered to Customer", "الزبون استلم الجهاز"), Ask("", c + "S2"));

@@ -47,18 +47,15 @@ class TT
     public byte T, P, S; public int L;
     public static readonly byte[] Coll = { 0x09, 0x04, 0xD0, 0x00, 0x34 }; // SQL_Latin1_General_CP1_CI_AS
     static readonly DateTime Base = new(1900, 1, 1);
-    bool Short => T is 0xA5 or 0xA7 or 0xAD or 0xAF or 0xE7 or 0xEF;
-    bool Chars => T is 0xA7 or 0xAF or 0xE7 or 0xEF;
-    bool Uni => T is 0xE7 or 0xEF;
-    int TimeLen => S <= 2 ? 3 : S <= 4 ? 4 : 5;
-    static long P10(int n) => (long)Math.Pow(10, n);
+    bool Short => T is 0xA5 or 0xA7 or 0xE7;
+    bool Chars => T is 0xA7 or 0xE7;
+    bool Uni => T is 0xE7;
 
     public void Info(W o)
     {
         o.U8(T);
         if (Short) { o.U16(L); if (Chars) o.B(Coll); }
-        else if (T is 0x29 or 0x2A or 0x2B) o.U8(S);
-        else if (T != 0x28) { o.U8(L); if (T == 0x6A) o.U8(P).U8(S); }
+        else { o.U8(L); if (T == 0x6A) o.U8(P).U8(S); }
     }
 
     public void Val(W o, object v)
@@ -73,10 +70,6 @@ class TT
             case 0x26: o.U8(L).N(Convert.ToInt64(v is string s ? decimal.Parse(s) : v), L); break;
             case 0x68: o.U8(1).U8(Convert.ToDecimal(v is bool b ? (b ? 1 : 0) : v) != 0 ? 1 : 0); break;
             case 0x6D: o.U8(L).B(L == 4 ? BitConverter.GetBytes(Convert.ToSingle(v)) : BitConverter.GetBytes(Convert.ToDouble(v))); break;
-            case 0x6E:
-                var m = (long)Math.Round(Convert.ToDecimal(v) * 10000);
-                if (L == 4) o.U8(4).N(m, 4); else o.U8(8).N(m >> 32, 4).N(m, 4);
-                break;
             case 0x6A:
                 var d = Math.Round(Convert.ToDecimal(v), Math.Min((int)S, 28));
                 var bits = decimal.GetBits(d);
@@ -93,14 +86,6 @@ class TT
                 if (f >= 25920000) { days++; f = 0; }
                 o.U8(8).N(days, 4).N(f, 4);
                 break;
-            case 0x28: case 0x29: case 0x2A: case 0x2B:
-                var dt = v is TimeSpan ts ? DateTime.MinValue + ts : v is DateTimeOffset dto ? dto.DateTime : Convert.ToDateTime(v);
-                o.U8(T == 0x28 ? 3 : T == 0x29 ? TimeLen : T == 0x2A ? TimeLen + 3 : TimeLen + 5);
-                if (T != 0x28) o.N(dt.TimeOfDay.Ticks / P10(7 - S), TimeLen);
-                if (T != 0x29) o.N(dt.Date.Ticks / TimeSpan.TicksPerDay, 3);
-                if (T == 0x2B) o.U16(0);
-                break;
-            case 0x24: o.U8(16).B(Guid.Parse(v.ToString()).ToByteArray()); break;
             default:
                 var a = v as byte[] ?? (Uni ? Encoding.Unicode : Encoding.Latin1).GetBytes(Convert.ToString(v));
                 if (L != 0xFFFF) { a = a[..Math.Min(a.Length, L)]; o.U16(a.Length).B(a); break; }
@@ -111,35 +96,20 @@ class TT
         }
     }
 
-    // Reads one RPC parameter's TYPE_INFO and value; fixed and legacy long types become their nullable / max forms.
+    // Reads one RPC parameter's TYPE_INFO and value.
     public static (TT, object) Read(BinaryReader r)
     {
         var t = new TT { T = r.ReadByte() };
-        int fx = t.T switch { 0x30 or 0x32 => 1, 0x34 => 2, 0x38 or 0x3B or 0x3A or 0x7A => 4, 0x7F or 0x3E or 0x3D or 0x3C => 8, 0x1F => 0, _ => -1 };
-        if (fx >= 0)
-        {
-            t.L = fx;
-            t.T = t.T switch { 0x32 => 0x68, 0x3B or 0x3E => 0x6D, 0x3A or 0x3D => 0x6F, 0x7A or 0x3C => 0x6E, _ => 0x26 };
-            return (t, fx == 0 ? null : t.Dec(r.ReadBytes(fx)));
-        }
         int size = 1; bool plp = false;
-        switch (t.T)
+        if (t.Short)
         {
-            case 0x28: break;
-            case 0x29 or 0x2A or 0x2B: t.S = r.ReadByte(); break;
-            case 0xA5 or 0xA7 or 0xAD or 0xAF or 0xE7 or 0xEF:
-                t.L = r.ReadUInt16(); if (t.Chars) r.ReadBytes(5);
-                plp = t.L == 0xFFFF; size = 2;
-                break;
-            case 0x22 or 0x23 or 0x63:
-                r.ReadInt32(); if (t.T != 0x22) r.ReadBytes(5);
-                t.T = (byte)(t.T == 0x22 ? 0xA5 : t.T == 0x23 ? 0xA7 : 0xE7); t.L = 0xFFFF; size = 4;
-                break;
-            case 0xF1: r.ReadByte(); t.T = 0xE7; t.L = 0xFFFF; plp = true; break;
-            default:
-                t.L = r.ReadByte();
-                if (t.T is 0x6A or 0x6C or 0x37 or 0x3F) { t.P = r.ReadByte(); t.S = r.ReadByte(); t.T = 0x6A; }
-                break;
+            t.L = r.ReadUInt16(); if (t.Chars) r.ReadBytes(5);
+            plp = t.L == 0xFFFF; size = 2;
+        }
+        else
+        {
+            t.L = r.ReadByte();
+            if (t.T == 0x6A) { t.P = r.ReadByte(); t.S = r.ReadByte(); }
         }
         byte[] raw = null;
         if (plp)
@@ -153,34 +123,25 @@ class TT
         }
         else
         {
-            long n = size == 1 ? r.ReadByte() : size == 2 ? r.ReadUInt16() : r.ReadUInt32();
-            if (size == 1 ? n != 0 : n != (size == 2 ? 0xFFFF : 0xFFFFFFFF)) raw = r.ReadBytes((int)n);
+            int n = size == 1 ? r.ReadByte() : r.ReadUInt16();
+            if (n != (size == 1 ? 0 : 0xFFFF)) raw = r.ReadBytes(n);
         }
         return (t, raw == null ? null : t.Dec(raw));
     }
 
     object Dec(byte[] r)
     {
-        long Le(int at, int n) { long v = 0; for (int i = n - 1; i >= 0; i--) v = v << 8 | r[at + i]; return v; }
-        int tl = r.Length - (T == 0x2A ? 3 : 5);
         switch (T)
         {
             case 0x26: return r.Length switch { 1 => r[0], 2 => BitConverter.ToInt16(r), 4 => BitConverter.ToInt32(r), _ => BitConverter.ToInt64(r) };
             case 0x68: return r[0] != 0;
             case 0x6D: return r.Length == 4 ? BitConverter.ToSingle(r) : BitConverter.ToDouble(r);
-            case 0x6E: return (r.Length == 4 ? BitConverter.ToInt32(r) : (long)BitConverter.ToInt32(r) << 32 | BitConverter.ToUInt32(r, 4)) / 10000m;
             case 0x6A:
                 var b = new byte[17]; r.CopyTo(b, 0);
                 return new decimal(BitConverter.ToInt32(b, 1), BitConverter.ToInt32(b, 5), BitConverter.ToInt32(b, 9), b[0] == 0, S);
             case 0x6F:
                 return r.Length == 4 ? Base.AddDays(BitConverter.ToUInt16(r)).AddMinutes(BitConverter.ToUInt16(r, 2))
                     : Base.AddDays(BitConverter.ToInt32(r)).AddTicks(BitConverter.ToUInt32(r, 4) * 100000L / 3);
-            case 0x28: return new DateTime(Le(0, 3) * TimeSpan.TicksPerDay);
-            case 0x29: return new TimeSpan(Le(0, r.Length) * P10(7 - S));
-            case 0x2A: case 0x2B:
-                var dt = new DateTime(Le(tl, 3) * TimeSpan.TicksPerDay + Le(0, tl) * P10(7 - S));
-                return T == 0x2A ? dt : dt.AddMinutes(BitConverter.ToInt16(r, tl + 3));
-            case 0x24: return new Guid(r).ToString();
             default: return Uni ? Encoding.Unicode.GetString(r) : Chars ? Encoding.Latin1.GetString(r) : r;
         }
     }
@@ -199,7 +160,6 @@ class TT
         if (ft == typeof(uint) || ft == typeof(ulong)) return Int(8);
         if (ft == typeof(float) || ft == typeof(double)) return new() { T = 0x6D, L = 8 };
         if (ft == typeof(DateTime)) return new() { T = 0x6F, L = 8 };
-        if (ft == typeof(TimeSpan)) return new() { T = 0x29, S = 7 };
         if (ft == typeof(decimal))
         {
             var s = Math.Min(c.NumericScale ?? 0, 28);

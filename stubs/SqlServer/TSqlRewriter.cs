@@ -1,9 +1,9 @@
 // Part of the SQL Server stand-in (stubs/SqlServer): rewrites the T-SQL the site sends into MariaDB SQL.
 // Works by rule over tokens (string literals kept whole), one parenthesis level at a time:
 // [names] and "names" -> `names`; schemas dbo/samabco/bravavex dropped; TOP n -> LIMIT n; isnull, getdate, len,
-// DATEDIFF, DATEADD, CONVERT, CAST; string + -> CONCAT; date +/- days -> INTERVAL; LIKE classes [_] [-];
-// N'..' -> '..'; date literals as SQL Server (us_english) reads them; WITH (NOLOCK) and SET NOCOUNT dropped;
-// a batch that is only a procedure name (or EXEC name args) and SELECT * FROM tvf(args) -> CALL.
+// DATEDIFF(day), DATEADD, CONVERT with styles 103 and 120; string + -> CONCAT; date +/- days -> INTERVAL;
+// LIKE classes [_] [-]; N'..' -> '..'; date literals as SQL Server (us_english) reads them;
+// a batch that is only a procedure name and SELECT * FROM tvf(args) -> CALL.
 // Backslashes in literals are doubled: MariaDB must run without NO_BACKSLASH_ESCAPES.
 #nullable disable
 using System;
@@ -26,37 +26,22 @@ namespace SqlServer
 
         const RegexOptions I = RegexOptions.IgnoreCase | RegexOptions.Singleline;
         static readonly HashSet<string> Schemas = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "dbo", "samabco", "bravavex" };
-        static readonly HashSet<string> Funcs = new HashSet<string> { "isnull", "getdate", "getutcdate", "len", "datediff", "dateadd", "convert", "cast" };
+        static readonly HashSet<string> Funcs = new HashSet<string> { "isnull", "getdate", "len", "datediff", "dateadd", "convert" };
         // plain names in T-SQL that MariaDB reserves (tbl_mst_location has int2, int3, int4): quoted
-        static readonly Regex Reserved = new Regex(@"^(int[1-8]|float[48]|middleint|mediumint|tinytext|blob|unsigned|zerofill|usage|sql|keys|long|mod|div|xor|" +
-            "condition|signal|release|dual|leave|iterate|accessible|specific|undo|maxvalue|regexp|rlike|starting|terminated|enclosed|escaped|lines|" +
-            "match|separator|sensitive|returning|trailing|reads|change|optimize|purge|require|ssl|describe|explain|infile|outfile|lock|unlock|recursive|utc_date|localtime|spatial)$", I);
-        static readonly Regex ProcOnly = new Regex(@"^\s*(exec(?:ute)?\s+)?((?:\[[^\]]+\]|[\w#]+)(?:\s*\.\s*(?:\[[^\]]+\]|\w+))*)\s*(.*?)\s*;?\s*$", I);
+        static readonly Regex Reserved = new Regex(@"^int[234]$", I);
+        static readonly Regex ProcOnly = new Regex(@"^\s*((?:\[[^\]]+\]|[\w#]+)(?:\s*\.\s*(?:\[[^\]]+\]|\w+))*)\s*;?\s*$", I);
         static readonly Regex Tvf = new Regex(@"^\s*select\s+\*\s+from\s+([\w`]+)\s*\((.*)\)\s*;?\s*$", I);
         static readonly Regex UsDate = new Regex(@"^(\d{1,2})/(\d{1,2})/(\d{4})(?:\s+(\d{1,2}):(\d{2})(?::(\d{2}))?\s*([AP]M)?)?$", I);
         static readonly Regex IsoDate = new Regex(@"^(\d{4}-\d{2}-\d{2})[T ](\d{2}:\d{2}(?::\d{2}(?:\.\d+)?)?)Z?$", I);
-        static readonly Dictionary<string, string> Styles = new Dictionary<string, string> {
-            ["101"] = "%m/%d/%Y", ["102"] = "%Y.%m.%d", ["103"] = "%d/%m/%Y", ["104"] = "%d.%m.%Y", ["105"] = "%d-%m-%Y",
-            ["108"] = "%H:%i:%s", ["110"] = "%m-%d-%Y", ["111"] = "%Y/%m/%d", ["112"] = "%Y%m%d", ["23"] = "%Y-%m-%d",
-            ["20"] = "%Y-%m-%d %H:%i:%s", ["120"] = "%Y-%m-%d %H:%i:%s", ["21"] = "%Y-%m-%d %H:%i:%s.%f",
-            ["121"] = "%Y-%m-%d %H:%i:%s.%f", ["126"] = "%Y-%m-%dT%H:%i:%s" };
-        static readonly Dictionary<string, string> Units = new Dictionary<string, string> {
-            ["yy"] = "YEAR", ["yyyy"] = "YEAR", ["qq"] = "QUARTER", ["q"] = "QUARTER", ["mm"] = "MONTH", ["m"] = "MONTH",
-            ["dd"] = "DAY", ["d"] = "DAY", ["dy"] = "DAY", ["y"] = "DAY", ["dayofyear"] = "DAY", ["dw"] = "DAY", ["weekday"] = "DAY",
-            ["wk"] = "WEEK", ["ww"] = "WEEK", ["hh"] = "HOUR", ["mi"] = "MINUTE", ["n"] = "MINUTE", ["ss"] = "SECOND", ["s"] = "SECOND" };
-        static readonly Dictionary<string, string> Types = new Dictionary<string, string> {
-            ["varchar"] = "CHAR", ["nvarchar"] = "CHAR", ["char"] = "CHAR", ["nchar"] = "CHAR", ["text"] = "CHAR", ["ntext"] = "CHAR",
-            ["sysname"] = "CHAR", ["int"] = "SIGNED", ["bigint"] = "SIGNED", ["smallint"] = "SIGNED", ["tinyint"] = "SIGNED",
-            ["bit"] = "SIGNED", ["datetime"] = "DATETIME", ["smalldatetime"] = "DATETIME", ["datetime2"] = "DATETIME",
-            ["float"] = "DOUBLE", ["real"] = "DOUBLE", ["money"] = "DECIMAL(19,4)", ["numeric"] = "DECIMAL", ["uniqueidentifier"] = "CHAR(36)" };
+        static readonly Dictionary<string, string> Styles = new Dictionary<string, string> { ["103"] = "%d/%m/%Y", ["120"] = "%Y-%m-%d %H:%i:%s" };
+        static readonly Dictionary<string, string> Units = new Dictionary<string, string> { ["mm"] = "MONTH" };
 
         public static string Rewrite(string tsql)
         {
             if (string.IsNullOrWhiteSpace(tsql)) return tsql;
             var m = ProcOnly.Match(tsql);
-            if (m.Success && (m.Groups[1].Length > 0 || m.Groups[3].Length == 0 &&
-                !Regex.IsMatch(m.Groups[2].Value, @"^(commit|rollback|begin|end|return|select)$", I)))
-                return "CALL " + Translate(m.Groups[2].Value) + "(" + Translate(m.Groups[3].Value) + ")";
+            if (m.Success && !Regex.IsMatch(m.Groups[1].Value, @"^(commit|rollback|begin|end|return|select)$", I))
+                return "CALL " + Translate(m.Groups[1].Value) + "()";
             var sql = Translate(tsql);
             m = Tvf.Match(sql);
             return m.Success ? "CALL " + m.Groups[1].Value + "(" + m.Groups[2].Value + ")" : sql;
@@ -150,18 +135,9 @@ namespace SqlServer
             {
                 case "isnull": text = "IFNULL(" + all + ")"; break;
                 case "getdate": text = "NOW()"; break;
-                case "getutcdate": text = "UTC_TIMESTAMP()"; break;
                 case "len": text = "CHAR_LENGTH(RTRIM(" + all + "))"; break;   // LEN ignores trailing blanks
-                case "datediff":   // SQL Server counts boundaries crossed: exact for day, month and year
-                    text = Unit() == "DAY" ? $"DATEDIFF({A(2)}, {A(1)})" : Unit() == "YEAR" ? $"(YEAR({A(2)}) - YEAR({A(1)}))"
-                        : Unit() == "MONTH" ? $"PERIOD_DIFF(DATE_FORMAT({A(2)}, '%Y%m'), DATE_FORMAT({A(1)}, '%Y%m'))"
-                        : $"TIMESTAMPDIFF({Unit()}, {A(1)}, {A(2)})";
-                    break;
+                case "datediff": text = $"DATEDIFF({A(2)}, {A(1)})"; break;   // day boundaries crossed, the only unit used
                 case "dateadd": text = $"DATE_ADD({A(2)}, INTERVAL {A(1)} {Unit()})"; break;
-                case "cast":
-                    int s = a[0].FindLastIndex(x => x.Kind == K.Name && x.Text.Equals("as", StringComparison.OrdinalIgnoreCase));
-                    if (s > 0) text = $"CAST({Join(a[0].Take(s)).Trim()} AS {Type(Join(a[0].Skip(s + 1)))})";
-                    break;
                 case "convert":
                     if (a.Count > 2 && Styles.TryGetValue(A(2), out var f))
                     {
@@ -170,18 +146,9 @@ namespace SqlServer
                         if (!c.Success) text = $"STR_TO_DATE({(lit.Count == 1 ? lit[0].Raw : A(1))}, '{f}')";
                         else text = c.Groups[3].Success ? $"LEFT(DATE_FORMAT({A(1)}, '{f}'), {c.Groups[3]})" : $"DATE_FORMAT({A(1)}, '{f}')";
                     }
-                    else if (a.Count > 1) text = $"CAST({A(1)} AS {Type(A(0))})";
                     break;
             }
             return new Item(K.Call, text ?? name + "(" + all + ")", fn);
-        }
-
-        static string Type(string t)
-        {
-            var m = Regex.Match(t.Trim(), @"^(\w+)\s*(\(.*\))?$", I);
-            if (!m.Success || !Types.TryGetValue(m.Groups[1].Value.ToLowerInvariant(), out var b)) return t.Trim();
-            var p = m.Groups[2].Value;
-            return b.EndsWith(")") || b == "SIGNED" || b == "DATETIME" || b == "DOUBLE" || Regex.IsMatch(p, "max", I) ? b : b + p;
         }
 
         static int Prev(List<Item> r, int i) { do i--; while (i >= 0 && r[i].Kind == K.Ws); return i; }
@@ -206,16 +173,6 @@ namespace SqlServer
                     r.Insert(e, new Item(K.Op, " LIMIT " + n));
                     i--;
                 }
-                else if (Regex.IsMatch(x.Text, @"^(with\s*)?\(\s*nolock\s*\)$", I))
-                {
-                    int from = x.Kind == K.Group && Is(r, p, "with") ? p : i;
-                    r.RemoveRange(from, i - from + 1); i = from - 1;
-                }
-                else if (Is(r, i, "nocount") && Is(r, p, "set") && Is(r, q, "on|off"))
-                {
-                    int e = Is(r, Next(r, q), ";") ? Next(r, q) : q;
-                    r.RemoveRange(p, e - p + 1); i = p - 1;
-                }
                 else if (Is(r, i, @"\+|-") && p >= 0 && q < r.Count && IsDate(r[p]) && (r[q].Kind == K.Num || r[q].Kind == K.Group))
                     r[q] = new Item(K.Group, "INTERVAL " + r[q].Text + " DAY");   // datetime +/- n means n days
             }
@@ -235,7 +192,7 @@ namespace SqlServer
         static bool Operand(Item x) => x.Kind == K.Str || x.Kind == K.Num || x.Kind == K.Var || x.Kind == K.Call || x.Kind == K.Group ||
             x.Kind == K.Name && !Regex.IsMatch(x.Text, "^(end|select|where|and|or|like|then|else|when|case|in|is|on|as|by)$", I);
 
-        static bool IsDate(Item x) => x.Kind == K.Call && Regex.IsMatch(x.Fn, "^(getdate|getutcdate|now|udf_getdate)$") ||
+        static bool IsDate(Item x) => x.Kind == K.Call && Regex.IsMatch(x.Fn, "^(getdate|now|udf_getdate)$") ||
             x.Kind == K.Name && Regex.IsMatch(x.Text, @"(^|[._`])dt`?$|_dt`?$|date`?$", I);
 
         // LIKE classes of one character: [_] and [%] become escaped, [-] and others the plain character.
