@@ -100,19 +100,14 @@ class TT
     public static (TT, object) Read(BinaryReader r)
     {
         var t = new TT { T = r.ReadByte() };
-        int size = 1; bool plp = false;
-        if (t.Short)
-        {
-            t.L = r.ReadUInt16(); if (t.Chars) r.ReadBytes(5);
-            plp = t.L == 0xFFFF; size = 2;
-        }
+        if (t.Short) { t.L = r.ReadUInt16(); if (t.Chars) r.ReadBytes(5); }
         else
         {
             t.L = r.ReadByte();
             if (t.T == 0x6A) { t.P = r.ReadByte(); t.S = r.ReadByte(); }
         }
         byte[] raw = null;
-        if (plp)
+        if (t.Short && t.L == 0xFFFF)
         {
             if (r.ReadUInt64() != ulong.MaxValue)
             {
@@ -123,8 +118,8 @@ class TT
         }
         else
         {
-            int n = size == 1 ? r.ReadByte() : r.ReadUInt16();
-            if (n != (size == 1 ? 0 : 0xFFFF)) raw = r.ReadBytes(n);
+            int n = t.Short ? r.ReadUInt16() : r.ReadByte();
+            if (n != (t.Short ? 0xFFFF : 0)) raw = r.ReadBytes(n);
         }
         return (t, raw == null ? null : t.Dec(raw));
     }
