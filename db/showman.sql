@@ -583,8 +583,9 @@ BEGIN
   FROM tbl_sal_units_request;
 END //
 
-CREATE PROCEDURE spr_GetMAXRequestIDByLocCode(IN loc_code VARCHAR(20))
-  SELECT MAX(r.req_id) FROM tbl_sal_units_request r WHERE r.loc_code = loc_code //
+-- The cashier's latest request at the location (another cashier's may land in between).
+CREATE PROCEDURE spr_GetMAXRequestIDByLocCode(IN loc_code VARCHAR(20), IN user_code VARCHAR(50))
+  SELECT MAX(r.req_id) FROM tbl_sal_units_request r WHERE r.loc_code = loc_code AND r.created_by = user_code //
 
 CREATE PROCEDURE spr_GetRequestNotesByID(IN req_id INT)
   SELECT r.notes FROM tbl_sal_units_request r WHERE r.req_id = req_id //

@@ -396,7 +396,7 @@ namespace DorviRa
                     {
                         if (AddSalesUnitRequest(cust_code, ddl_stk_unit.SelectedValue, int.Parse(strQty), loc_code, user_code,isUrgent,isFeed))
                         {
-                            int req_id = GetMaxReqIDByLocCode(loc_code);
+                            int req_id = GetMaxReqIDByLocCode(loc_code, user_code);
                             string notes = GetRequestNotes(req_id);
                             if (notes.Contains("مبروك"))
                             {
@@ -693,14 +693,15 @@ namespace DorviRa
             }
         }
 
-        private int GetMaxReqIDByLocCode(string loc_code)
+        private int GetMaxReqIDByLocCode(string loc_code, string user_code)
         {
             try
             {
                 int Out = 0;
                 SqlParameter[] parameters = new SqlParameter[]
                 {
-                    new SqlParameter("@loc_code",loc_code)
+                    new SqlParameter("@loc_code",loc_code),
+                    new SqlParameter("@user_code",user_code)
                 };
                 object obj = SQL_HELLPER.Scalar(ref Out, "spr_GetMAXRequestIDByLocCode", parameters, "showman");
                 return int.Parse(obj.ToString());

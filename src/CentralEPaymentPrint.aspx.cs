@@ -39,7 +39,7 @@ namespace DorviRa
                         string stk_desc = ds.Tables[0].Rows[0]["stk_desc"].ToString();
                         string qty = ds.Tables[0].Rows[0]["qty"].ToString();
                         string phone = ds.Tables[0].Rows[0]["phone"].ToString();
-                        string created_dt = DateTime.Parse(ds.Tables[0].Rows[0]["created_dt"].ToString()).ToString("hh:mm:ss dd-MM-yyyy");
+                        string created_dt = DateTime.Parse(ds.Tables[0].Rows[0]["created_dt"].ToString()).ToString("HH:mm:ss dd-MM-yyyy");
 
                         if (stk_code == "SYR3ABBILI1" || stk_code == "MTN3ABBILI1")
                         {

@@ -20,7 +20,7 @@ namespace DorviRa
             string[] RowColors = { "Blue", "Green", "Red", "Pink", "White", "Black", "Cyan", "Yellow", "Gold", "Gray", "Grey", "Silver" };
 
             int start_i = -1;
-            string correct = ""; int start2 = 0;
+            string correct = ""; int start2 = 0; int begin = 0;
             for (int i = 0; i < desc.Length; i++)
             {
                 if (start_i == -1)
@@ -30,10 +30,12 @@ namespace DorviRa
                         if (desc[i] == RowColors[j][0] || desc[i] == RowColors[j][0] + 32)
                         {
                             start_i = j;
+                            begin = i;
                             correct += RowColors[j][0];
                             break;
                         }
                     }
+                    start2 = 0;
                 }
                 else
                 {
@@ -56,7 +58,7 @@ namespace DorviRa
                             }
                             else
                             {
-                                i = 0;
+                                i = begin - 1;
                                 start2 = start_i + 1;
                                 start_i = -1;
                                 correct = "";

@@ -47,6 +47,7 @@ namespace DorviRa
             {
                 lbl_Error.Text = exc.Message;
                 lbl_Error.Visible = true;
+                btn_submit.Enabled = false;
             }
         }
 
@@ -111,7 +112,8 @@ namespace DorviRa
                             sql2 += ", Gift = 'Y' ";
                         }
 
-                        sql2 += " WHERE coupon_slno = '" + SqlText(txt_co_sl.Text.Trim()) + "'";
+                        // Only a coupon still blank is sold, so of two sales of one coupon only the first updates it.
+                        sql2 += " WHERE coupon_slno = '" + SqlText(txt_co_sl.Text.Trim()) + "' AND status = 'blanc'";
 
                         int u_status = 0;
 

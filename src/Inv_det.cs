@@ -129,9 +129,8 @@ namespace DorviRa
             SqlParameter[] prms = new SqlParameter[] { new SqlParameter("@stk_code", temp.stk_code), new SqlParameter("@loc_code", temp.loc_code) };
             object val = SQL_HELLPER.Scalar(ref rowAffected, "GetStkPrice ", prms, "showman");
 
-            // The price is truncated to an integer by Convert.ToInt32 even though the field is a
-            // double; -1 marks that no price was found.
-            temp.price = (val == null || val == DBNull.Value) ? -1 : Convert.ToInt32(val);
+            // -1 marks that no price was found.
+            temp.price = (val == null || val == DBNull.Value) ? -1 : Convert.ToDouble(val);
         }
         /// <summary>
         /// Flat text of stock code and final price for each line, each value followed by ", ", e.g.

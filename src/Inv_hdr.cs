@@ -183,7 +183,7 @@ namespace DorviRa
                         {
                             new SqlParameter("@cust_name",temp.cust_name),
                             new SqlParameter("@cust_phone",temp.cust_phone),
-                             new SqlParameter("@offline_inv_no",temp.inv_no),
+                             new SqlParameter("@offline_inv_no",temp.offline_inv_no),
                             new SqlParameter("@custm_code",temp.custm_code),
                             new SqlParameter("@disc_type",temp.disc_type),
                             new SqlParameter("@total_price",temp.total_price),
@@ -367,8 +367,7 @@ namespace DorviRa
             }
         }
         /// <summary>
-        /// Returns null when no invoice carries this offline number; on error it returns the
-        /// message text instead, which a caller can mistake for an invoice number.
+        /// Returns null when no invoice carries this offline number; an error is thrown on.
         /// </summary>
         public static string GetInvoiceHdrNoByOfflineNo(string offline_invocie_number)
         {
@@ -382,7 +381,7 @@ namespace DorviRa
             }
             catch (Exception ex)
             {
-                return ex.Message;
+                throw ex;
             }
         }
         public static string GetInvoiceHdrTrnDtByOfflineNo(string offline_invocie_number)
@@ -400,7 +399,7 @@ namespace DorviRa
             }
             catch (Exception ex)
             {
-                return ex.Message;
+                throw ex;
             }
         }
         /// <summary>
@@ -453,14 +452,13 @@ namespace DorviRa
         {
             int rs = 0;
             Inv_hdr obj = null;
-            // The max is taken over the text after the first six characters of offline_inv_no, so
-            // the suffix has to be numeric for max to order numbers and not strings; a
-            // six-character prefix plus "42" yields "42". Rows with a null offline_inv_no are
-            // skipped, and isnull turns an empty set into 0.
-            object s = SQL_HELLPER.Scalar(ref rs, "select isnull( max(SUBSTRING(offline_inv_no, 7, len(offline_inv_no)-6)),0) from [tbl_sal_invoice_hdr] where loc_code='" + SqlText(loc_code) + "' and  offline_inv_no is not null;", null, "showman");
+            // The max is taken over the number after the first six characters of offline_inv_no, so
+            // "10" comes after "9"; a six-character prefix plus "42" yields "42". Rows with a null
+            // offline_inv_no are skipped, and isnull turns an empty set into 0.
+            object s = SQL_HELLPER.Scalar(ref rs, "select isnull( max(cast(SUBSTRING(offline_inv_no, 7, len(offline_inv_no)-6) as int)),0) from [tbl_sal_invoice_hdr] where loc_code='" + SqlText(loc_code) + "' and  offline_inv_no is not null;", null, "showman");
             // The same scan on the reserved-invoice table, so a new number cannot reuse one
             // already held there.
-            object st = SQL_HELLPER.Scalar(ref rs, "select isnull( max(SUBSTRING(offline_inv_no, 7, len(offline_inv_no)-6)),0) from [tbl_sal_resinvoice_hdr] where loc_code='" + SqlText(loc_code) + "' and  offline_inv_no is not null;", null, "showman");
+            object st = SQL_HELLPER.Scalar(ref rs, "select isnull( max(cast(SUBSTRING(offline_inv_no, 7, len(offline_inv_no)-6) as int)),0) from [tbl_sal_resinvoice_hdr] where loc_code='" + SqlText(loc_code) + "' and  offline_inv_no is not null;", null, "showman");
             // The device address arrives with ';' separators and is stored with ':', so it is
             // rewritten before the lookup.
             string s_mac_address = mac_address.Replace(';', ':');

@@ -79,7 +79,7 @@ namespace DorviRa {
         }
 
         /// <summary>
-        /// Get stores holding stock whose description matches the first two words of stk_desc
+        /// Get stores holding stock whose description matches the first two words of stk_desc (or its one word)
         /// </summary>
         /// <returns></returns>
         public static MstLocation[] GetMstLocationByStkDesc(string stk_desc) {
@@ -90,7 +90,7 @@ namespace DorviRa {
                     from tbl_mst_location 
                     where active='Y' and loc_type='S' and (loc_type2='R' or loc_type2='V') and price_group in (1,2,3,4,5,6) and 
                                     loc_code in (select loc_code from tbl_gen_stock_on_hand h inner join tbl_mst_stock s on h.stk_code=s.stk_code
-                                                                 where s.stk_desc like '%" + modelIDs[0].Replace("'", "''") + "%" + modelIDs[1].Replace("'", "''") + "%');", null, "showman");
+                                                                 where s.stk_desc like '%" + string.Join("%", modelIDs.Take(2)).Replace("'", "''") + "%');", null, "showman");
 
             if (Controool.CheckDataSet(ds)) {
                 results = new MstLocation[ds.Tables[0].Rows.Count];

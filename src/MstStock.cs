@@ -332,10 +332,10 @@ namespace DorviRa
                             " s.created_dt, s.upd_by, s.upd_dt, s.active, s.ws_price, s.shelf_price, s.shw_price2, s.shw_price3," +
                             " s.shw_price4, s.shw_price5, s.shw_price6, s.ws_price2,s.ws_price3,s.ws_price4,s.ws_price5,s.ws_price6,isnull(s.offer , '')  offer" +
                             " FROM tbl_mst_stock s" +
-                            " where " +
+                            " where (" +
                             " s.cat_code='03' " +
                             " or s.cat_code='10'" +
-                            " or (s.stk_desc like '%(SRV)%' and stk_desc not like '%[_](SRV)%')" +
+                            " or (s.stk_desc like '%(SRV)%' and stk_desc not like '%[_](SRV)%'))" +
                             " and active = 'Y'" +
                             "  union" +
                             "  SELECT DISTINCT" +

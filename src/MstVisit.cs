@@ -46,7 +46,7 @@ namespace DorviRa
 
         /// <summary>
         /// Returns the latest visit time for a customer as a one-element array, or null when the
-        /// query gives no table.
+        /// customer has no visits or the query gives no table.
         /// </summary>
         public static MstVisit[] GetMstVisit(string custm_code)
         {
@@ -55,14 +55,13 @@ namespace DorviRa
             int rowAffected = 0;
 
             // max(visit_dt) yields one row even when the customer has no visits, with a null value
-            // in it.
+            // in it: then the result stays null.
             DataSet dsInvoice = SQL_HELLPER.Data_Set(ref rowAffected, "select max(visit_dt) from tbl_sal_visit where custm_code='" + (custm_code ?? "").Replace("'", "''") + "';", null, "showman");
-            if (Controool.CheckDataSet(dsInvoice) == true)
+            if (Controool.CheckDataSet(dsInvoice) == true && dsInvoice.Tables[0].Rows[0][0] != DBNull.Value)
             {
                 for (int i = 0; i < dsInvoice.Tables[0].Rows.Count; i++)
                 {
-                    // custm_code must be numeric, since Convert.ToInt32 throws on text; a DBNull
-                    // from max makes Convert.ToDateTime throw as well. The "u" format gives a
+                    // custm_code must be numeric, since Convert.ToInt32 throws on text. The "u" format gives a
                     // sortable universal time string like 2020-01-31 14:05:00Z.
                     output = new MstVisit[]{ new MstVisit(Convert.ToInt32(custm_code), "", Convert.ToDateTime(dsInvoice.Tables[0].Rows[i][0]).ToString("u"), 
                                 0, 

@@ -1,13 +1,12 @@
 using System;
 using System.Linq;
-using System.Web;
 using System.Web.Script.Serialization;
 
 namespace DorviRa
 {
     /// <summary>
     /// Push notifications through GCM (wsSerial.SendNotification). The message is the JSON of the notification's
-    /// fields, form-encoded, since SendNotification puts it into its form as it is. Each send returns GCM's answer.
+    /// fields. Each send returns GCM's answer.
     /// </summary>
     public class NotificationManager
     {
@@ -17,7 +16,7 @@ namespace DorviRa
 
         static string Send(string device_id, object message)
         {
-            return wsSerial.SendNotification(device_id, HttpUtility.UrlEncode(new JavaScriptSerializer().Serialize(message)));
+            return wsSerial.SendNotification(device_id, new JavaScriptSerializer().Serialize(message));
         }
 
         /// <summary>To the registered devices (MstReg.GetMstReg): their answers, one a line; "" when none.</summary>

@@ -201,10 +201,7 @@ namespace DorviRa
             }
             catch (Exception ex)
             {
-                result = new Offer_Hdr[1];
-                result[0] = new Offer_Hdr();
-                result[0].cat = ex.Message + " // " + (DS == null).ToString() + " //  // " + DS.Tables[0].Rows.Count.ToString() + " // " + DS.Tables[0].Rows[0]["active"].ToString();
-                return result;
+                throw ex;
             }
         }
 
@@ -247,10 +244,7 @@ namespace DorviRa
             }
             catch (Exception ex)
             {
-                result = new Offer_Hdr[1];
-                result[0] = new Offer_Hdr();
-                result[0].cat = ex.Message + " // " + (DS == null).ToString() + " // " + DS.Tables.Count.ToString() + " // " + DS.Tables[0].Rows.Count.ToString() + " // " + DS.Tables[0].Rows[0]["active"].ToString();
-                return result;
+                throw ex;
             }
         }
        

@@ -271,7 +271,7 @@ namespace DorviRa
                 
                 Pharmacies[] result = null;              
 
-                DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT, "select ph.region_code,ph.region_name from tbl_mst_region re , ph_Pharmacies ph where re.region_code=ph.region_code", null, "showman");
+                DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT, "select distinct ph.region_code,ph.region_name from tbl_mst_region re , ph_Pharmacies ph where re.region_code=ph.region_code", null, "showman");
                 if (Controool.CheckDataSet(DS) == true)
                 {
                     result = new Pharmacies[DS.Tables[0].Rows.Count];

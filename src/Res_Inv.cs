@@ -179,7 +179,7 @@ namespace DorviRa
                                         
                                         new SqlParameter("@cust_name",temp.cust_name),
                                         new SqlParameter("@cust_phone",temp.cust_phone),
-                                        new SqlParameter("@offline_inv_no",temp.inv_no),
+                                        new SqlParameter("@offline_inv_no",temp.offline_inv_no),
                                         new SqlParameter("@custm_code",temp.custm_code),
                                         new SqlParameter("@disc_type",temp.disc_type),
                                         new SqlParameter("@total_price",temp.total_price),
@@ -222,9 +222,8 @@ namespace DorviRa
         }
 
         /// <summary>
-        /// Returns the header inv_no stored for an offline number, or null when no row matches. On
-        /// a database error it returns the exception message, so callers cannot tell a message from
-        /// an invoice number.
+        /// Returns the header inv_no stored for an offline number, or null when no row matches. A
+        /// database error is thrown on.
         /// </summary>
         public static string GetResInvoiceHdrNoByOfflineNo(string offline_invocie_number)
         {
@@ -243,7 +242,7 @@ namespace DorviRa
             }
             catch (Exception e)
             {
-                return e.Message;
+                throw e;
             }
         }
 
@@ -271,7 +270,7 @@ namespace DorviRa
             }
             catch (Exception e)
             {
-                return e.Message;
+                throw e;
             }
         }
 

@@ -17,16 +17,14 @@ namespace DorviRa
         {
             try
             {
-                if (Request.QueryString["user_code"] != null && Request.QueryString["Website"] != null)
+                if (Request.QueryString["user_code"] != null && Request.QueryString["Website"] != null && Request.QueryString["Website"] != "WebMail")
                 {
                     if (!IsPostBack)
                     {
-                        ViewState["RefUrl"] = Request.UrlReferrer.ToString();
+                        ViewState["RefUrl"] = Request.UrlReferrer?.ToString();
 
                     }
 
-                    HttpRuntime.UnloadAppDomain();
-     
                     ClsEncrypter en = new ClsEncrypter();
                     ClsEncryption en2 = new ClsEncryption();
 
@@ -101,10 +99,11 @@ namespace DorviRa
                     }
 
                 }
-                else if (Request.QueryString["Website"].ToString() == "WebMail")
+                else if (Request.QueryString["Website"].ToString() == "WebMail" && Request.QueryString["user_code"] != null &&
+                         new[] { "U018", "U046", "U001" }.Contains(new MstUser().GetUserType(new ClsEncryption().Decrypt(Server.UrlEncode(Request.QueryString["user_code"]).Replace("%3d", "=").Replace("%2f", "/")))))
                 {
                     
-                        ServiceController service = new ServiceController("Apache2.4");
+                        using (ServiceController service = new ServiceController("Apache2.4"))
                         try
                         {
                             if (service.Status == ServiceControllerStatus.Running)

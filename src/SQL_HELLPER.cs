@@ -11,8 +11,9 @@ namespace DorviRa
 {
     public class SQL_HELLPER
     {
-        static SqlConnection conn = new SqlConnection();
-        static SqlCommand comm = new SqlCommand();
+        // One connection and command per thread, so that requests running at the same time don't share them.
+        [ThreadStatic] static SqlConnection conn;
+        [ThreadStatic] static SqlCommand comm;
 
         public static string flag = "Not set yet!";
 
@@ -21,6 +22,7 @@ namespace DorviRa
             int error = 0;
             try
             {
+                if (conn == null) { conn = new SqlConnection(); comm = new SqlCommand(); }
                 if (conn.State == ConnectionState.Closed)
                 {
                     if (type == "showman")
@@ -36,7 +38,7 @@ namespace DorviRa
                         conn.Open();
                         comm = conn.CreateCommand();
                     }
-                    catch { conn = new SqlConnection(); conn.ConnectionString = global::System.Configuration.ConfigurationManager.ConnectionStrings["DB203"].ConnectionString; conn.Open(); comm = conn.CreateCommand(); }
+                    catch { conn = new SqlConnection(); conn.ConnectionString = global::System.Configuration.ConfigurationManager.ConnectionStrings[type == "culture" ? "CultDB" : "DB203"].ConnectionString; conn.Open(); comm = conn.CreateCommand(); }
                 }
 
                 string name = procediorname;
@@ -105,7 +107,7 @@ namespace DorviRa
                 }
                 return o;
             }
-            catch (Exception ex) { return -1; }
+            catch (Exception ex) { return null; }
             finally { comm.Parameters.Clear(); conn.Close(); }
         }
 
@@ -119,14 +121,14 @@ namespace DorviRa
                 {
                     try
                     {
-                        queryResultst = comm.ExecuteReader();
+                        queryResultst = comm.ExecuteReader(CommandBehavior.CloseConnection);
                     }
                     catch (Exception er) { error = 4; flag = er.Message + " Error = " + (error = 4).ToString(); }
                 }
                 return queryResultst;
             }
             catch (Exception ex) { return null; }
-            finally { comm.Parameters.Clear(); conn.Close(); }
+            finally { comm.Parameters.Clear(); if (error != 0) conn.Close(); }
         }
 
         public static DataSet Data_Set(ref int error, string procediorname, SqlParameter[] commcoll = null, string db = "showman")

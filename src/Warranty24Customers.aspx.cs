@@ -113,7 +113,7 @@ namespace DorviRa
                 string qry = "select mobile_type from tbl_gen_warranty where mobile_slno = @mobile_slno";
                 SqlParameter[] param = new SqlParameter[] { new SqlParameter("@stmt", qry), new SqlParameter("@params", "@mobile_slno varchar(8000)"), new SqlParameter("@mobile_slno", mobile_slno ?? "") };
                 object mobile_type = SQL_HELLPER.Scalar(ref error, "sp_executesql", param, "showman");
-                if (mobile_type.ToString() != "SO") { return 2; }
+                if (Convert.ToString(mobile_type) != "SO") { return 2; }
                 qry ="select trn_dt from tbl_sal_invoice_hdr where inv_no in (select inv_no from tbl_sal_invoice_det where mobile_slno = @mobile_slno)";
                     param = new SqlParameter[] { new SqlParameter("@stmt", qry), new SqlParameter("@params", "@mobile_slno varchar(8000)"), new SqlParameter("@mobile_slno", mobile_slno ?? "") };
                     object inv_dt = SQL_HELLPER.Scalar(ref error, "sp_executesql", param, "showman");

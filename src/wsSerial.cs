@@ -50,11 +50,10 @@ namespace DorviRa
 
             tRequest.Headers.Add(string.Format("Sender: id={0}", SENDER_ID));
 
-            // message and deviceId go into a form-encoded body without URL encoding, so any '&',
-            // '=' or '+' inside them changes the fields the server receives. time_to_live is 108
+            // message, time and deviceId are URL-encoded into the form body. time_to_live is 108
             // seconds, and every message shares one collapse key, so an undelivered message is
             // replaced by the next one.
-            string postData = "collapse_key=score_update&time_to_live=108&delay_while_idle=1&data.message=" + value + "&data.time=" + System.DateTime.Now.ToString() + "&registration_id=" + deviceId + "";
+            string postData = "collapse_key=score_update&time_to_live=108&delay_while_idle=1&data.message=" + HttpUtility.UrlEncode(value) + "&data.time=" + HttpUtility.UrlEncode(System.DateTime.Now.ToString()) + "&registration_id=" + HttpUtility.UrlEncode(deviceId) + "";
 
             Console.WriteLine(postData);
             Byte[] byteArray = Encoding.UTF8.GetBytes(postData);
@@ -97,8 +96,8 @@ namespace DorviRa
 
         #region GeneratePONo
         /// <summary>
-        /// Takes the new receipt number from the 11-character output of spr_Generate_ReceiptNo. Any
-        /// failure returns "", which callers pass on as a receipt number.
+        /// Takes the new receipt number from the 11-character output of spr_Generate_ReceiptNo. A
+        /// failure is thrown on.
         /// </summary>
         public static string Generate_ReceiptNo(string loc_code)
         {
@@ -118,9 +117,9 @@ namespace DorviRa
 
                 return prm[1].Value.ToString();
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                return "";
+                throw e;
             }
         }
         #endregion
@@ -348,7 +347,7 @@ namespace DorviRa
         /// <summary>
         /// The database function builds qty serial numbers in one string. GetAppSerial drops the
         /// last character of this string, so it is assumed to end with a separator. A null result
-        /// becomes "NULL!!" and an error becomes its message.
+        /// or an error is thrown.
         /// </summary>
         public static string GetSerialNumbers(int qty)
         {
@@ -359,11 +358,11 @@ namespace DorviRa
                 string query = "select  dbo.GenerateSerialNumbers(" + qty.ToString() + ")";
 
                 object obj = SQL_HELLPER.Scalar(ref ret, query, null,"showman");
-                return obj == null || obj == DBNull.Value ? "NULL!!" : obj.ToString();
+                return obj == null || obj == DBNull.Value ? throw new Exception("NULL!!") : obj.ToString();
             }
             catch (Exception e)
             {   
-                return e.Message;            
+                throw e;            
             }
         }
         #endregion
@@ -512,8 +511,8 @@ namespace DorviRa
 
         #region GetSerial
         /// <summary>
-        /// Convert.ToInt32 throws on non-numeric text, and the message is returned in place of
-        /// serials. This keeps the value numeric before it is placed into the SQL text.
+        /// Convert.ToInt32 throws on non-numeric text, and the error is thrown on, as is a null
+        /// result. This keeps the value numeric before it is placed into the SQL text.
         /// </summary>
         public static string GetSerial(string value)
         {
@@ -523,20 +522,20 @@ namespace DorviRa
                 string query = "select  dbo.GenerateSerialNumbers(" + Convert.ToInt32(value).ToString() + ")";
 
                 object obj = SQL_HELLPER.Scalar(ref ret, query, null,"showman");
-                return obj == null ? "Null result!" : obj.ToString();
+                return obj == null ? throw new Exception("Null result!") : obj.ToString();
 			}
 	        catch (Exception e)
 	        {
-                return e.Message;	        
+                throw e;	        
 	        }
         }
         #endregion
 
         #region GetAppSerial
         /// <summary>
-        /// Returns a serial for the stock code that ends at loc_code, or "" when none is found, or
-        /// an exception message. Serials are created for categories 08, 04 and 07, and otherwise
-        /// the oldest "SL" serial held elsewhere is taken.
+        /// Returns a serial for the stock code that ends at loc_code, or "" when none is found; a
+        /// receipt or transfer that fails is thrown on. Serials are created for categories 08, 04
+        /// and 07, and otherwise the oldest "SL" serial held elsewhere is taken.
         /// </summary>
         public static string GetAppSerial(string stk_code,string loc_code,string user_code)
         {
@@ -552,8 +551,7 @@ namespace DorviRa
 
                 object obj = SQL_HELLPER.Scalar(ref ret, query, null,"showman");
 
-                // A null scalar result for an unknown stock code throws here, and the method
-                // returns the exception message.
+                // A null scalar result for an unknown stock code throws here.
                 if (obj.ToString() == "08" || obj.ToString() == "04" || obj.ToString() == "07")
                 {
 
@@ -566,11 +564,11 @@ namespace DorviRa
 
                     // The receipt is recorded at the main store first, so the serial exists there
                     // before it is transferred to loc_code.
-                    wsSerial.GenerateBulkMobilReceiptNo(user_code, "SalesExecutive,", receipt, online_serial.ToString(), stk_code,
-                                   1, "Auto", Controool.GetMstStore(), user_code, 0, 0, "U004", 0);
-
-                    wsSerial.GenerateTransferNo(user_code, "SalesExecutive,", online_serial, "SL", "", "1",
-                    "0", "Auto", "Auto", Controool.GetMstStore(), loc_code, Controool.GetMstStore(), user_code, "U004");
+                    if (wsSerial.GenerateBulkMobilReceiptNo(user_code, "SalesExecutive,", receipt, online_serial.ToString(), stk_code,
+                                   1, "Auto", Controool.GetMstStore(), user_code, 0, 0, "U004", 0) == "" ||
+                        string.IsNullOrEmpty(wsSerial.GenerateTransferNo(user_code, "SalesExecutive,", online_serial, "SL", "", "1",
+                    "0", "Auto", "Auto", Controool.GetMstStore(), loc_code, Controool.GetMstStore(), user_code, "U004").strTransferNo))
+                        throw new Exception("Serial " + online_serial + " was not received and moved to " + loc_code);
                 }
                 else
                 {
@@ -585,11 +583,11 @@ namespace DorviRa
                         string serial = data.Tables[0].Rows[0]["mobile_slno"].ToString();
                         string loc = data.Tables[0].Rows[0]["loc_code"].ToString();
 
-                        wsSerial.GenerateTransferNo(user_code, "SalesExecutive,", serial, "SL", "", "1",
-                        "0", "Auto", "Auto", loc, Controool.GetMstStore(), Controool.GetMstStore(), user_code,"U004");
-
-                        wsSerial.GenerateTransferNo(user_code,"SalesExecutive,",serial, "SL", "", "1",
-                        "0","Auto","Auto",Controool.GetMstStore(),loc_code,Controool.GetMstStore(),user_code, "U004");
+                        if (string.IsNullOrEmpty(wsSerial.GenerateTransferNo(user_code, "SalesExecutive,", serial, "SL", "", "1",
+                        "0", "Auto", "Auto", loc, Controool.GetMstStore(), Controool.GetMstStore(), user_code,"U004").strTransferNo) ||
+                            string.IsNullOrEmpty(wsSerial.GenerateTransferNo(user_code,"SalesExecutive,",serial, "SL", "", "1",
+                        "0","Auto","Auto",Controool.GetMstStore(),loc_code,Controool.GetMstStore(),user_code, "U004").strTransferNo))
+                            throw new Exception("Serial " + serial + " was not moved to " + loc_code);
 
                         online_serial = serial;
                     }
@@ -601,7 +599,7 @@ namespace DorviRa
             }
 	        catch (Exception e)
 	        {
-                return e.Message;	        
+                throw e;	        
 	        }
         }
         #endregion

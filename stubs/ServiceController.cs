@@ -10,7 +10,7 @@ namespace System.ServiceProcess
 {
     public enum ServiceControllerStatus { Stopped, StopPending, Running }
 
-    public class ServiceController
+    public class ServiceController : IDisposable
     {
         readonly string name;
 
@@ -29,6 +29,8 @@ namespace System.ServiceProcess
         }
 
         public void Refresh() { }
+
+        public void Dispose() { }
 
         public void Start() { Set(ServiceControllerStatus.Running); }
 

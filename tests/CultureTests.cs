@@ -164,6 +164,7 @@ namespace DorviRa.Tests
         public void GetRegion()
         {
             var p = Pharmacy();
+            Db.Exec("insert into ph_Pharmacies (pharmacy_id,company_id,Name,region_code,region_name) values (@p0,@p1,'Ph 2',@p2,@p3)", p.pid + "2", p.id, p.reg, "Region " + p.pid);
             Assert.Equal("Region " + p.pid, One(Site.Result("GetRegion"), "Region_Code", p.reg).Val("Region_Name"));
         }
     }

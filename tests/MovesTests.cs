@@ -85,7 +85,7 @@ namespace DorviRa.Tests
             Assert.Equal("", parts[2]);
             Assert.NotEqual(parts[0], parts[1]);
             Assert.All(parts.Take(2), p => Assert.Equal(0L, Convert.ToInt64(Db.Scalar("select count(*) from tbl_gen_warranty where mobile_slno=@p0", p))));
-            Assert.Contains("format", Site.Result("GetAppSerial", ("value", "two")).Value);
+            Assert.Contains("format", Assert.Throws<Exception>(() => Site.Result("GetAppSerial", ("value", "two"))).Message);
         }
 
         [Fact]
@@ -110,6 +110,7 @@ namespace DorviRa.Tests
             Assert.Equal((1L, 1L), (Qty(holder, phone), Qty(loc, phone)));
 
             Assert.Equal("", Site.Result("GetAppSerial2", ("stk_code", Stock("01")), ("loc_code", loc), ("user_code", user)).Value);
+            Assert.Throws<Exception>(() => Site.Result("GetAppSerial2", ("stk_code", Stock("08")), ("loc_code", Db.Code("L")), ("user_code", user)));
         }
 
         [Fact]

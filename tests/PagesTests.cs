@@ -118,9 +118,15 @@ namespace DorviRa.Tests
                 "VALUES (@p0, 'SYR3ABBILI1', 1000, @p1, '2026-01-02 13:04:05'); SELECT LAST_INSERT_ID()", NewCustomer(phone), loc);
             var p = new WebForm("CentralEPaymentPrint.aspx?pid=" + id);
             Assert.Equal(new[] { "Mazzeh", "تم قبض مبلغ وقدره " + total + " ل.س", Words(total), "عن الاشتراك: عبيلي سيريتل",
-                "برقم هاتف: " + phone, "رقم العملية: " + id, "تاريخ العملية: 01:04:05 02-01-2026" },
+                "برقم هاتف: " + phone, "رقم العملية: " + id, "تاريخ العملية: 13:04:05 02-01-2026" },
                 "lbl_location_name lbl_qty_value lbl_qty_text lbl_stk_desc lbl_phone lbl_process_id lbl_process_date".Split(' ').Select(p.Text));
             Assert.Contains("<td>" + showroom + "</td>", p.Html);
+            // Receipts opened at the same time each show their own request.
+            var phones = Enumerable.Range(0, 16).Select(_ => Phone()).ToList();
+            var ids = phones.Select(ph => Db.Scalar("INSERT INTO tbl_sal_units_request (custm_code, stk_code, qty, loc_code, created_dt) " +
+                "VALUES (@p0, 'SYR3ABBILI1', 1000, @p1, now()); SELECT LAST_INSERT_ID()", NewCustomer(ph), loc)).ToList();
+            var shown = ids.AsParallel().AsOrdered().WithDegreeOfParallelism(16).Select(i => new WebForm("CentralEPaymentPrint.aspx?pid=" + i).Text("lbl_phone"));
+            Assert.Equal(phones.Select(ph => "برقم هاتف: " + ph), shown);
         }
 
         [Theory]
@@ -223,7 +229,7 @@ namespace DorviRa.Tests
             string user = User(), loc = Db.Code("L"), off = Db.Code("O");
             var c = NewCustomer(Phone());
             var p = Sync(user, "secret", $"[{{\"custm_code\":{c},\"loc_code\":\"{loc}\",\"visit_dt\":\"2026-01-02 10:00:00\",\"visit_duration\":15,\"created_by\":\"{user}\"}}]%%%" +
-                $"[{{\"Inv_no\":\"{off}\",\"Loc_code\":\"{loc}\",\"User_code\":\"{user}\",\"Cust_name\":\"Sami\",\"Cust_phone\":\"{Phone()}\",\"Remarks\":\"\"," +
+                $"[{{\"Inv_no\":\"{off}\",\"Offline_inv_no\":\"{off}\",\"Loc_code\":\"{loc}\",\"User_code\":\"{user}\",\"Cust_name\":\"Sami\",\"Cust_phone\":\"{Phone()}\",\"Remarks\":\"\"," +
                 $"\"Total_price\":1000,\"Total_final_price\":1000,\"Det\":\"S{off},STK1,1,0,1000,0,M1,01|\"}}]");
             Assert.Equal("Sync Visits Done Successfully :-)", p.Text("lbl_visits"));
             Assert.Equal("Sync Invoices Done Successfully :-)", p.Text("lbl_invoices"));

@@ -37,7 +37,7 @@ namespace DorviRa.Tests
         [Fact]
         public void SendPushNotificationZENVATRAAppReachesTheGivenDevice()
         {
-            var device = Db.Code("DEV");
+            var device = Db.Code("DEV") + "+1";
             var answer = Site.Result("SendPushNotificationZENVATRAApp",
                 ("value", "{\"device_id\":\"" + device + "\",\"title\":\"Hello\",\"body\":\"مرحبا + 50%\"}")).Value;
             var form = Received(device).Single();

@@ -103,7 +103,10 @@ namespace DorviRa.Tests
         public void WebMailRestartsApacheAndRedirects()
         {
             Set("services", "Apache2.4", "status", "Stopped");
-            var resp = Open("Website=WebMail");
+            Assert.Contains("You don't have permission to Restart!!", Text(Open("Website=WebMail")));
+            Assert.Contains("You don't have permission to Restart!!", Text(Open(User("U002") + "&Website=WebMail")));
+            Assert.Equal("Stopped", Get("services", "Apache2.4", "status"));
+            var resp = Open(User("U018") + "&Website=WebMail");
             Assert.Equal("https://task.example:444/task/scp/file_maneger.php", resp.Headers.Location.ToString());
             Assert.Equal("Running", Get("services", "Apache2.4", "status"));
         }

@@ -10,16 +10,16 @@ namespace DorviRa.Tests
     {
         static string Off(string suffix = "41") => Db.Code("").Substring(0, 6) + suffix;
 
-        static string Json(string loc, string off, string remarks = "", string phone = null) => JsonSerializer.Serialize(new
+        static string Json(string loc, string off, string remarks = "", string phone = null, string inv = null) => JsonSerializer.Serialize(new
         {
-            Inv_no = off, Offline_inv_no = off, Loc_code = loc, User_code = "U1", Cust_name = "N" + phone, Cust_phone = phone,
+            Inv_no = inv ?? off, Offline_inv_no = off, Loc_code = loc, User_code = "U1", Cust_name = "N" + phone, Cust_phone = phone,
             Total_price = 1000, Total_disc = 100, Total_final_price = 900, Pmt_amt = 900, Remarks = remarks, Invoice_No = 7,
             Det = "SN" + off + ", STK1, 1, 100, 900, 0,M1,C1|"
         });
 
         /// <summary>Adds an invoice by SOAP (remarks "reserve": a reserved one); returns the answer's JSON.</summary>
-        static JsonElement Add(string loc, string off, string remarks = "", string phone = null) =>
-            JsonDocument.Parse(Site.Result("AddInvoice", ("value", Json(loc, off, remarks, phone ?? Db.Code("09")))).Value).RootElement;
+        static JsonElement Add(string loc, string off, string remarks = "", string phone = null, string inv = null) =>
+            JsonDocument.Parse(Site.Result("AddInvoice", ("value", Json(loc, off, remarks, phone ?? Db.Code("09"), inv))).Value).RootElement;
 
         static string S(JsonElement e, string name) => e.GetProperty(name).GetString();
 
@@ -27,7 +27,7 @@ namespace DorviRa.Tests
         public void AddInvoiceAnswersWithTheServersNumberDateAndLines()
         {
             string loc = Db.Code("L"), off = Off();
-            var inv = Add(loc, off);
+            var inv = Add(loc, off, inv: "0");
             Assert.Equal(loc + "-1", S(inv, "Inv_no"));
             Assert.EndsWith("Z", S(inv, "Trn_dt"));
             Assert.Equal("STK1, 900, ", S(inv, "Det"));
@@ -38,7 +38,7 @@ namespace DorviRa.Tests
         public void AddInvoiceWithRemarksReserveLandsInTheResinvoiceTables()
         {
             string loc = Db.Code("L"), off = Off();
-            var inv = Add(loc, off, "reserve");
+            var inv = Add(loc, off, "reserve", inv: "0");
             Assert.Equal(loc + "-R1", S(inv, "Inv_no"));
             Assert.Equal("M1, 900, ", S(inv, "Det"));
             Assert.Equal(0L, Db.Scalar("select count(*) from tbl_sal_invoice_hdr where loc_code=@p0", loc));
@@ -59,8 +59,9 @@ namespace DorviRa.Tests
         [Fact]
         public void AddResInvoicesWritesReservedInvoices()
         {
-            string loc = Db.Code("L");
-            Site.Result("AddResInvoices", ("value", "[" + Json(loc, Off()) + "]"));
+            string loc = Db.Code("L"), off = Off();
+            Site.Result("AddResInvoices", ("value", "[" + Json(loc, off, inv: "0") + "]"));
+            Assert.Equal(off, Db.Scalar("select offline_inv_no from tbl_sal_resinvoice_hdr where loc_code=@p0", loc));
             Assert.Equal(1L, Db.Scalar("select count(*) from tbl_sal_resinvoice_det d join tbl_sal_resinvoice_hdr h on h.inv_no=d.inv_no where loc_code=@p0", loc));
         }
 
@@ -115,10 +116,10 @@ namespace DorviRa.Tests
             Add(loc, p + "57", "reserve");
             var r = Site.Result("GetMaxOfflineInvoiceHdrNo", ("loc_code", loc));
             Assert.Equal(("57", "NL"), (r.Val("Offline_inv_no"), r.Val("Remarks")));
-            Add(loc, p + "63");
+            Add(loc, p + "100");
             Db.Exec("insert into tbl_mst_push_notification (reg_id, IMEI, mac_address, loc_code) values (@p0, '', 'AA:BB', @p1)", user, loc);
             r = Site.Result("GetMaxOfflineInvoiceHdrNo2", ("loc_code", loc), ("user_code", user), ("mac_address", "AA;BB"));
-            Assert.Equal("63", r.Val("Offline_inv_no"));
+            Assert.Equal("100", r.Val("Offline_inv_no"));
             Assert.True(r.Elements().Single(e => e.Name.LocalName == "Remarks").IsNil());
             r = Site.Result("GetMaxOfflineInvoiceHdrNo2", ("loc_code", loc), ("user_code", user), ("mac_address", "AA;CC"));
             Assert.Equal("NL", r.Val("Remarks"));

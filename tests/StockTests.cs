@@ -25,11 +25,13 @@ public class StockTests
         Stock(c + "D", "D", "05"); Wty(c + "2", c, c + "D", "XX", 0, 1);
         Stock(c + "E", "E", "01"); Wty(c + "3", c, c + "E", "XX", 1);
         Stock(c + "F", "F", "01"); Wty(c + "4", c, c + "F", "XX", 5);
+        Stock(c + "G", "G", "03"); Db.Exec("update tbl_mst_stock set active='N' where stk_code=@p0", c + "G");
         var items = Items("GetMstStock", ("loc_code", c));
         var codes = Codes(items);
         Assert.Equal("Done", codes.Last());
         foreach (var x in "ABDE") Assert.Contains(c + x, codes);
         Assert.DoesNotContain(c + "F", codes);
+        Assert.DoesNotContain(c + "G", codes);
         Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\dZ$", Find(items, "stk_code", c + "A").Val("upd_dt"));
     }
 
@@ -57,6 +59,7 @@ public class StockTests
         Assert.Equal(new[] { c }, Codes(Items("GetGenStockOnHand", ("loc_code", c))));
         Assert.Equal("3", Site.Result("CheckQty", ("stk_desc", "Nokia " + c + " blue")).Value);
         Assert.Equal(new[] { c }, Items("GetMstLocationByStkDesc", ("stk_desc", "Nokia " + c + " red")).Select(l => l.Val("loc_code")));
+        Assert.Equal(new[] { c }, Items("GetMstLocationByStkDesc", ("stk_desc", c)).Select(l => l.Val("loc_code")));
     }
 
     [Fact]
@@ -92,15 +95,15 @@ public class StockTests
     {
         string c = Db.Code(); Loc(c, 2);
         Stock(c + "A", "A", "01", 1500, c); Stock(c + "B", "B", "01", 900, c);
-        Db.Exec("update tbl_mst_stock set shw_price2=sel_price+1 where model_code=@p0", c);
+        Db.Exec("update tbl_mst_stock set shw_price2=sel_price+1.5 where model_code=@p0", c);
         Db.Exec("insert into tbl_mst_ranges (type_code,description,range1,range2) values ('searchprice',@p0,1000,2000)", c);
         Assert.Equal("2000", Find(Items("GetPrices"), "Description", c).Val("range2"));
         var p = Items("GetProductsByPrice", ("ID", c));
         Assert.Equal("1500", Find(p, "Stk_code", c + "A").Val("Shelf_price"));
         Assert.Null(Find(p, "Stk_code", c + "B"));
         var lines = Items("GetStocksPrices", ("value", $"[{{\"Stk_code\":\"{c}A\",\"Loc_code\":\"{c}\"}},{{\"Stk_code\":\"{c}Q\",\"Loc_code\":\"{c}\"}}]"));
-        Assert.Equal(new[] { "1501", "-1" }, lines.Select(l => l.Val("Price")));
-        Assert.Equal("901", Site.Result("GetPriceByModel", ("model_code", c), ("loc_code", c)).Value);
+        Assert.Equal(new[] { "1501.5", "-1" }, lines.Select(l => l.Val("Price")));
+        Assert.Equal("901.5", Site.Result("GetPriceByModel", ("model_code", c), ("loc_code", c)).Value);
     }
 
     [Fact]
