@@ -17,7 +17,7 @@ namespace DorviRa
 
         public static string flag = "Not set yet!";
 
-        static int AddConnection(string procediorname, SqlParameter[] commcoll, string type)
+        static int AddConnection(string procedureName, SqlParameter[] commcoll, string type)
         {
             int error = 0;
             try
@@ -41,12 +41,10 @@ namespace DorviRa
                     catch { conn = new SqlConnection(); conn.ConnectionString = global::System.Configuration.ConfigurationManager.ConnectionStrings[type == "culture" ? "CultDB" : "DB203"].ConnectionString; conn.Open(); comm = conn.CreateCommand(); }
                 }
 
-                string name = procediorname;
-
-                comm.CommandText = name;
+                comm.CommandText = procedureName;
                 if (commcoll != null)
                 {
-                    comm.CommandType = name.Trim().Contains(" ") ? CommandType.Text : CommandType.StoredProcedure;
+                    comm.CommandType = procedureName.Trim().Contains(" ") ? CommandType.Text : CommandType.StoredProcedure;
                     comm.Parameters.AddRange(commcoll);
                 }
                 else
@@ -57,28 +55,28 @@ namespace DorviRa
             catch (Exception z)
             {
                 error = 1;
-                flag = z.Message + " Error = " + (error = 1).ToString() + (conn != null ? "Not Null" : "Null");
+                flag = z.Message + " Error = " + error.ToString() + (conn != null ? "Not Null" : "Null");
             }
             return error;
         }
 
-        public static int Nou_Query(ref int error, string procediorname, SqlParameter[] commcoll = null, string db = "showman")
+        public static int Nou_Query(ref int error, string procedureName, SqlParameter[] commcoll = null, string db = "showman")
         {
             int e;
             try
             {
-                error = AddConnection(procediorname, commcoll, db);
+                error = AddConnection(procedureName, commcoll, db);
                 if (error == 0)
                 {
                     try
                     {
                         e = comm.ExecuteNonQuery();
                     }
-                    catch (Exception er) { error = 2; flag = er.Message + " Error = " + (error = 2).ToString(); StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); e = -1; }
+                    catch (Exception er) { error = 2; flag = er.Message + " Error = " + error.ToString(); StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procedureName + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); e = -1; }
                 }
                 else
                 {
-                    StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); e = -1;
+                    StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procedureName + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); e = -1;
                 }
             }
             catch (Exception ex) { e = -1; }
@@ -86,12 +84,12 @@ namespace DorviRa
             return e;
         }
 
-        public static object Scalar(ref int error, string procediorname, SqlParameter[] commcoll = null, string db = "showman")
+        public static object Scalar(ref int error, string procedureName, SqlParameter[] commcoll = null, string db = "showman")
         {
             try
             {
                 object o = null;
-                error = AddConnection(procediorname, commcoll, db);
+                error = AddConnection(procedureName, commcoll, db);
 
                 if (error == 0)
                 {
@@ -99,11 +97,11 @@ namespace DorviRa
                     {
                         o = comm.ExecuteScalar();
                     }
-                    catch (Exception er) { error = 3; flag = er.Message + " Error = " + (error = 3).ToString(); StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); }
+                    catch (Exception er) { error = 3; flag = er.Message + " Error = " + error.ToString(); StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procedureName + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); }
                 }
                 else
                 {
-                    StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "       Connection Error !!!"); sw.Close();
+                    StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procedureName + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "       Connection Error !!!"); sw.Close();
                 }
                 return o;
             }
@@ -111,32 +109,32 @@ namespace DorviRa
             finally { comm.Parameters.Clear(); conn.Close(); }
         }
 
-        public static SqlDataReader DataReader(ref int error, string procediorname, SqlParameter[] commcoll, string type)
+        public static SqlDataReader DataReader(ref int error, string procedureName, SqlParameter[] commcoll, string type)
         {
             try
             {
-                SqlDataReader queryResultst = null;
-                error = AddConnection(procediorname, commcoll, type);
+                SqlDataReader queryResults = null;
+                error = AddConnection(procedureName, commcoll, type);
                 if (error == 0)
                 {
                     try
                     {
-                        queryResultst = comm.ExecuteReader(CommandBehavior.CloseConnection);
+                        queryResults = comm.ExecuteReader(CommandBehavior.CloseConnection);
                     }
-                    catch (Exception er) { error = 4; flag = er.Message + " Error = " + (error = 4).ToString(); }
+                    catch (Exception er) { error = 4; flag = er.Message + " Error = " + error.ToString(); }
                 }
-                return queryResultst;
+                return queryResults;
             }
             catch (Exception ex) { return null; }
             finally { comm.Parameters.Clear(); if (error != 0) conn.Close(); }
         }
 
-        public static DataSet Data_Set(ref int error, string procediorname, SqlParameter[] commcoll = null, string db = "showman")
+        public static DataSet Data_Set(ref int error, string procedureName, SqlParameter[] commcoll = null, string db = "showman")
         {
             try
             {
                 DataSet st = null;
-                error = AddConnection(procediorname, commcoll, db);
+                error = AddConnection(procedureName, commcoll, db);
                 if (error == 0)
                 {
                     try
@@ -144,11 +142,11 @@ namespace DorviRa
                         st = new DataSet(); SqlDataAdapter adapter = new SqlDataAdapter(comm);
                         adapter.Fill(st);
                     }
-                    catch (Exception er) { error = 5; flag = er.Message + " Error = " + (error = 5).ToString(); StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); }
+                    catch (Exception er) { error = 5; flag = er.Message + " Error = " + error.ToString(); StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procedureName + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "     " + flag); sw.Close(); }
                 }
                 else
                 {
-                    StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procediorname + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "       Connection Error !!!"); sw.Close();
+                    StreamWriter sw = new StreamWriter(global::System.Web.HttpContext.Current.Server.MapPath("log.txt"), true); sw.WriteLine(procedureName + "    " + DateTime.Now.ToString() + "    " + error.ToString() + "       Connection Error !!!"); sw.Close();
                 }
                 return st;
             }
