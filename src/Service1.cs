@@ -62,9 +62,9 @@ namespace DorviRa
         public string GetAppSerial(string value)
         {
 
-            string receipt_No = wsSerial.Generate_ReceiptNo("S222");
+            wsSerial.Generate_ReceiptNo("S222");
             string SERIAL = wsSerial.GetSerial(value);
-            MstStock g = wsSerial.Transfer(SERIAL, "S222");
+            wsSerial.Transfer(SERIAL, "S222");
 
             return SERIAL;
 
@@ -348,7 +348,6 @@ namespace DorviRa
             }
             catch (Exception ex)
             {
-                string error = ex.Message;
                 return "0";
             }
         }
@@ -504,7 +503,6 @@ namespace DorviRa
             }
             catch (Exception ex)
             {
-                string v = ex.Message;
                 return ex.Message;
             }
 
@@ -531,8 +529,7 @@ namespace DorviRa
                 }
                 else
                 {
-                    string s = NotificationManager.SendPushNotificationZENVATRAApp(g.device_id, g.title, g.body);
-                    return s;
+                    return NotificationManager.SendPushNotificationZENVATRAApp(g.device_id, g.title, g.body);
                 }
             }
             catch (Exception ex)
@@ -601,7 +598,6 @@ namespace DorviRa
             }
             catch (Exception ex)
             {
-                string v = ex.Message;
                 return ex.Message;
             }
         }
@@ -718,7 +714,6 @@ namespace DorviRa
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 return null;
             }
         }
