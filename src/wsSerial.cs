@@ -41,7 +41,6 @@ namespace DorviRa
 
             string SERVER_API_KEY = System.Configuration.ConfigurationManager.AppSettings["GcmServerApiKey"];
             string SENDER_ID = "YOUR_SENDER_ID";
-            string value = message;
             WebRequest tRequest;
             tRequest = WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["GcmSendUrl"]);
             tRequest.Method = "post";
@@ -53,7 +52,7 @@ namespace DorviRa
             // message, time and deviceId are URL-encoded into the form body. time_to_live is 108
             // seconds, and every message shares one collapse key, so an undelivered message is
             // replaced by the next one.
-            string postData = "collapse_key=score_update&time_to_live=108&delay_while_idle=1&data.message=" + HttpUtility.UrlEncode(value) + "&data.time=" + HttpUtility.UrlEncode(System.DateTime.Now.ToString()) + "&registration_id=" + HttpUtility.UrlEncode(deviceId) + "";
+            string postData = "collapse_key=score_update&time_to_live=108&delay_while_idle=1&data.message=" + HttpUtility.UrlEncode(message) + "&data.time=" + HttpUtility.UrlEncode(System.DateTime.Now.ToString()) + "&registration_id=" + HttpUtility.UrlEncode(deviceId) + "";
 
             Console.WriteLine(postData);
             Byte[] byteArray = Encoding.UTF8.GetBytes(postData);
@@ -268,11 +267,11 @@ namespace DorviRa
 
                 string resultCat = "";
 
-                arrCats = getCategoryConstraints(strUserType).Replace("'", "").ToString().Split(',');
+                arrCats = getCategoryConstraints(strUserType).Replace("'", "").Split(',');
 
                 for (int i = 0; i < arrCats.Length; i++)
                 {
-                    resultCat += "'" + arrCats[i].ToString() + "',";
+                    resultCat += "'" + arrCats[i] + "',";
                 }
 
                 if (resultCat.Length > 0)
@@ -331,10 +330,7 @@ namespace DorviRa
                                       new SqlParameter("@flag", flag)
                 };
 
-                string x = SQL_HELLPER.Scalar(ref ret, "spr_Generate_bulkmobile_receipt", prm,"showman").ToString();
-
-                
-                return x;
+                return SQL_HELLPER.Scalar(ref ret, "spr_Generate_bulkmobile_receipt", prm,"showman").ToString();
             }
             catch (Exception)
             {
@@ -564,7 +560,7 @@ namespace DorviRa
 
                     // The receipt is recorded at the main store first, so the serial exists there
                     // before it is transferred to loc_code.
-                    if (wsSerial.GenerateBulkMobilReceiptNo(user_code, "SalesExecutive,", receipt, online_serial.ToString(), stk_code,
+                    if (wsSerial.GenerateBulkMobilReceiptNo(user_code, "SalesExecutive,", receipt, online_serial, stk_code,
                                    1, "Auto", Controool.GetMstStore(), user_code, 0, 0, "U004", 0) == "" ||
                         string.IsNullOrEmpty(wsSerial.GenerateTransferNo(user_code, "SalesExecutive,", online_serial, "SL", "", "1",
                     "0", "Auto", "Auto", Controool.GetMstStore(), loc_code, Controool.GetMstStore(), user_code, "U004").strTransferNo))
