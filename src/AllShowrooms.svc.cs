@@ -38,7 +38,7 @@ namespace DorviRa
 
             ds = SQL_HELLPER.Data_Set(ref status, sql, db: "showman");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 // Each row holds up to four location/phone pairs, so four slots per row is the
                 // most the array can need; slots not filled stay null at the end.
@@ -133,7 +133,7 @@ namespace DorviRa
 
             ds = SQL_HELLPER.Data_Set(ref status, sql, db: "showman");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 result = new AllShowrooms[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)

@@ -60,7 +60,7 @@ namespace DorviRa
 
             ds = SQL_HELLPER.Data_Set(ref status, sql, db: "culture");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 result = new CultActivity[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)
@@ -92,7 +92,7 @@ namespace DorviRa
             };
             ds = SQL_HELLPER.Data_Set(ref status, "bravavex.spr_get_activity_by_key", sqlitems, db: "culture");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 result = new CultActivity[ds.Tables[0].Rows.Count];
 

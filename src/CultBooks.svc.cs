@@ -47,7 +47,7 @@ namespace DorviRa
 
             ds = SQL_HELLPER.Data_Set(ref status, sql, db: "culture");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 result = new CultBook[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)
@@ -75,7 +75,7 @@ namespace DorviRa
             };
             ds = SQL_HELLPER.Data_Set(ref status, "bravavex.spr_get_book_by_key", sqlitems, db: "culture");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 result = new CultBook[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)

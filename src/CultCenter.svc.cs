@@ -47,7 +47,7 @@ namespace DorviRa
 
             ds = SQL_HELLPER.Data_Set(ref status, sql, db: "culture");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 // Null when the data set check fails; center_id must parse as an int.
                 result = new CultCenter[ds.Tables[0].Rows.Count];
@@ -75,7 +75,7 @@ namespace DorviRa
                 new SqlParameter("@key",type)
             };
             ds = SQL_HELLPER.Data_Set(ref status, "bravavex.spr_get_center_by_key", sqlitems, db: "culture");
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 result = new CultCenter[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)

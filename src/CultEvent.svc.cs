@@ -49,7 +49,7 @@ namespace DorviRa
 
             ds = SQL_HELLPER.Data_Set(ref status, sql, db: "culture");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 // Null when the data set check fails. The Date column must convert to DateTime,
                 // and event_id must parse as an int; otherwise the exception propagates.

@@ -34,7 +34,7 @@ namespace DorviRa
             DataSet dtEmp = SQL_HELLPER.Data_Set(ref Reccount, @"SELECT cat_code,cat_desc from tbl_gen_category", (SqlParameter[])null, "showman");
             // When the check fails, nothing is allocated and the method returns null rather than
             // an empty array, so callers must handle null.
-            if (Controool.CheckDataSet(dtEmp))
+            if (Control.CheckDataSet(dtEmp))
             {
                 cat = new GenCategory[dtEmp.Tables[0].Rows.Count];
                 for (int i = 0; i < cat.Length; i++)

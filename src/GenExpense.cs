@@ -63,7 +63,7 @@ namespace DorviRa
                 // The date is compared as a string literal, so the database must be able to
                 // convert its format; equal timestamps are excluded by the > comparison.
                 DataSet dsInvoice = SQL_HELLPER.Data_Set(ref rowAffected, "SELECT [expense_value],[expense_dt],[loc_code],[reson],[pact],[first] FROM [tbl_gen_expense] where loc_code='" + (loc_code ?? "").Replace("'", "''") + "' and expense_dt > '" + (date ?? "").Replace("'", "''") + "'", null, "showman");
-                if (Controool.CheckDataSet(dsInvoice) == true)
+                if (Control.CheckDataSet(dsInvoice) == true)
                 {
                     output = new GenExpense[dsInvoice.Tables[0].Rows.Count];
 

@@ -47,7 +47,7 @@ namespace DorviRa
                 // the request before anything is written.
                 string username = MstUser.GetUsernameByUsercode(requisition.From_user_code);
                 string quantity = MstRanges.GetDescByTypeCode("accessoryswap");
-                string store_code = Controool.GetMstStore();
+                string store_code = Control.GetMstStore();
 
                 SqlParameter[] sqlitems = new SqlParameter[8];
                 sqlitems[0] = new SqlParameter("@strStockCodes", requisition.New_serial);
@@ -86,7 +86,7 @@ namespace DorviRa
                 sqlitems[0] = new SqlParameter("@loc_code", loc_code);
                 DataSet ds = SQL_HELLPER.Data_Set(ref status, "spr_get_requisition_acc_by_loc", sqlitems, db: "showman");
                 GenRequisition[] results;
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
                 {
                     results = new GenRequisition[ds.Tables[0].Rows.Count];
                     for (int i = 0; i < results.Length; i++)

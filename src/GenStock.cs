@@ -47,7 +47,7 @@ namespace DorviRa
             System.Data.DataSet ds = SQL_HELLPER.Data_Set(ref count, @"select loc_code, stk_code,  mobile_type,
                          qty from tbl_gen_stock_on_hand where loc_code='" + safeLoc + "' and mobile_type='SL' and qty<>0;", null, "showman");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 results = new GenStock[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < results.Length; i++)

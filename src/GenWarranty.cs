@@ -115,7 +115,7 @@ namespace DorviRa
 					left join tbl_encrypted_serials es on w.mobile_slno = es.mobile_slno 
 							 where loc_code='" + safeLoc + "' and mobile_type='SL' and w.model_code<>'APPINSTALL' and stk_desc not like '%SRV%'\r\n                    union \r\n                    SELECT t.mobile_slno, t.loc_code, t.stk_code,t.model_code,\r\n                            mobile_type, wty_start_dt, wty_end_dt, t.upd_dt, fcc_set,\r\n                            void_wty,s.stk_desc,code encrypted_code,t.created_dt\r\n                     FROM (\r\n                        SELECT mobile_slno, loc_code, w.stk_code,w.model_code,\r\n                            mobile_type, wty_start_dt, wty_end_dt, w.upd_dt, fcc_set,w.created_dt,\r\n                            void_wty, ROW_NUMBER() \r\n                        over (\r\n                            PARTITION BY stk_code \r\n                            order by stk_code\r\n                        ) AS RowNo \r\n                        FROM tbl_gen_warranty w where loc_code='" + safeLoc + "' and mobile_type='SL'\r\n                    ) t inner join tbl_mst_stock s on UPPER(t.stk_code)= UPPER(s.stk_code) left join tbl_encrypted_serials es on t.mobile_slno = es.mobile_slno \r\n                    where RowNo<=11 and active='Y' and stk_desc like '%SRV%' and stk_desc not like '%[_](SRV)%' and stk_desc not like '%[-](SRV)%'\r\n                    union\r\n                    select w.mobile_slno, loc_code, w.stk_code,w.model_code,\r\n                            mobile_type, wty_start_dt, wty_end_dt, w.upd_dt, fcc_set,\r\n                            void_wty,s.stk_desc,code encrypted_code,w.created_dt\r\n                     from tbl_gen_warranty w inner join tbl_mst_stock s on UPPER(w.stk_code)= UPPER(s.stk_code) left join tbl_encrypted_serials es on w.mobile_slno = es.mobile_slno \r\n\t\t\t\t\t\t\t where loc_code='" + safeLoc + "' and mobile_type='SL' and stk_desc like '%[-](SRV)%'", null, "showman");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 results = new GenWarranty[ds.Tables[0].Rows.Count + 1];
                 for (int i = 0; i < results.Length; i++)
@@ -174,7 +174,7 @@ namespace DorviRa
 						                    inner join tbl_mst_location l on w.loc_code=l.loc_code
                       where w.model_code<>'APPINSTALL' and stk_desc not like '%SRV%' and mobile_slno='" + safeSerial + "' ;", null, "showman");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 results = new GenWarranty(ds.Tables[0].Rows[0]["mobile_slno"].ToString(),
                                                        ds.Tables[0].Rows[0]["loc_code"].ToString(),

@@ -60,7 +60,7 @@ namespace DorviRa
             
             InsuranceCompanies[] result = null;
             DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT, "ph_spr_GetInsuranceCompanies", null, "showman");
-            if (Controool.CheckDataSet(DS) == true)
+            if (Control.CheckDataSet(DS) == true)
             {
                 result = new InsuranceCompanies[DS.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)
@@ -88,7 +88,7 @@ namespace DorviRa
 
 
             DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT, "ph_GetInsurance_companiesByPharmacies", sqlParameters, "showman");
-            if (Controool.CheckDataSet(DS) == true)
+            if (Control.CheckDataSet(DS) == true)
             {
                 result = new InsuranceCompanies[DS.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)

@@ -149,7 +149,7 @@ namespace DorviRa
             try
             {
 
-                if (Controool.CheckDataSet(invIMEIs) == true)
+                if (Control.CheckDataSet(invIMEIs) == true)
                 {
                     for (int i = 0; i < invIMEIs.Tables[0].Rows.Count; i++)
                     {
@@ -185,7 +185,7 @@ namespace DorviRa
             try
             {
 
-                if (Controool.CheckDataSet(invIMEIs) == true)
+                if (Control.CheckDataSet(invIMEIs) == true)
                 {
                     for (int i = 0; i < invIMEIs.Tables[0].Rows.Count; i++)
                     {
@@ -228,7 +228,7 @@ namespace DorviRa
             try
             {
 
-                if (Controool.CheckDataSet(invIMEIs) == true)
+                if (Control.CheckDataSet(invIMEIs) == true)
                 {
                     invDets = new Inv_det[invIMEIs.Tables[0].Rows.Count];
 
@@ -281,7 +281,7 @@ namespace DorviRa
             try
             {
 
-                if (Controool.CheckDataSet(invIMEIs) == true)
+                if (Control.CheckDataSet(invIMEIs) == true)
                 {
                     invDets = new Inv_det[invIMEIs.Tables[0].Rows.Count];
 

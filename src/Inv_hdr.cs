@@ -269,7 +269,7 @@ namespace DorviRa
             int i = 0;
             try
             {
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
                 {
                     objs = new Inv_hdr[ds.Tables[0].Rows.Count];
                     // i lives outside the loop so the catch can report the row that failed.
@@ -328,7 +328,7 @@ namespace DorviRa
             int i = 0;
             try
             {
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
                 {
                     objs = new Inv_hdr[ds.Tables[0].Rows.Count];
                     for (; i < objs.Length; i++)
@@ -415,7 +415,7 @@ namespace DorviRa
                 "select * from [tbl_sal_invoice_hdr] where offline_inv_no='" + SqlText(offline_invocie_number) + "' ;", (SqlParameter[])null, "showman");
             try
             {
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
                 {
                     obj = new Inv_hdr();
 
@@ -508,7 +508,7 @@ namespace DorviRa
                                                             "where phone1='" + SqlText(phone) + "'", (SqlParameter[])null, "showman");
             try
             {
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
                 {
                     objs = new Inv_hdr[ds.Tables[0].Rows.Count];
                     for (int i = 0; i < objs.Length; i++)
@@ -562,7 +562,7 @@ namespace DorviRa
                                                             "where custm_name=N'" + SqlText(name) + "' order by trn_dt desc", (SqlParameter[])null, "showman");
             try
             {
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
                 {
                     objs = new Inv_hdr[ds.Tables[0].Rows.Count];
                     for (int i = 0; i < objs.Length; i++)
@@ -616,7 +616,7 @@ namespace DorviRa
                                                             "where inv_no in (select inv_no from tbl_sal_invoice_det where mobile_slno='" + SqlText(mobile_slno) + "');", (SqlParameter[])null, "showman");
             try
             {
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
                 {
                     obj = new Inv_hdr();
 

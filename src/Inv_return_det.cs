@@ -92,7 +92,7 @@ namespace DorviRa
 
             try
             {
-                if (Controool.CheckDataSet(dsInvDets) == true)
+                if (Control.CheckDataSet(dsInvDets) == true)
                 {
                     invDets = new Inv_return_det[dsInvDets.Tables[0].Rows.Count];
 

@@ -38,7 +38,7 @@ namespace DorviRa
             System.Data.DataSet ds = SQL_HELLPER.Data_Set(ref count, @"select brand_code, brand_name,  brand_desc
                           from tbl_mst_brand ;", null, "showman");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 results = new MstBrand[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < results.Length; i++)

@@ -59,7 +59,7 @@ namespace DorviRa {
             System.Data.DataSet ds = SQL_HELLPER.Data_Set(ref count, @"select loc_code, loc_name , arabic_name, phone,price_group,loc_type2,int2,int3,int4 from tbl_mst_location where active='Y' 
                           and (loc_type2='R' or loc_type2='V') and price_group in (1,2,3,4,5,6);", null, "showman");
 
-            if (Controool.CheckDataSet(ds)) {
+            if (Control.CheckDataSet(ds)) {
                 results = new MstLocation[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < results.Length; i++) {
                     MstLocation stockObj = new MstLocation(ds.Tables[0].Rows[i]["loc_code"].ToString(),
@@ -92,7 +92,7 @@ namespace DorviRa {
                                     loc_code in (select loc_code from tbl_gen_stock_on_hand h inner join tbl_mst_stock s on h.stk_code=s.stk_code
                                                                  where s.stk_desc like '%" + string.Join("%", modelIDs.Take(2)).Replace("'", "''") + "%');", null, "showman");
 
-            if (Controool.CheckDataSet(ds)) {
+            if (Control.CheckDataSet(ds)) {
                 results = new MstLocation[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < results.Length; i++) {
                     MstLocation stockObj = new MstLocation(ds.Tables[0].Rows[i]["loc_code"].ToString(),

@@ -51,7 +51,7 @@ namespace DorviRa
             int count = 0;
             System.Data.DataSet ds = SQL_HELLPER.Data_Set(ref count, @"SELECT * FROM  tbl_mst_model  WHERE (Sales_Cn = 'Y' and active='Y')", null, "showman");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 results = new MstModel[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < results.Length; i++)

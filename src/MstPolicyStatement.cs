@@ -40,7 +40,7 @@ namespace DorviRa
             // Quotes in user_type are doubled before concatenation; a null user_type is sent as an
             // empty string.
             DataSet dsInvoice = SQL_HELLPER.Data_Set(ref rowAffected, "SELECT [user_type] ,[cat_code] ,[brand_code] FROM [tbl_policyStatement] where [user_type]='" + (user_type ?? "").Replace("'", "''") + "'", null, "showman");
-            if (Controool.CheckDataSet(dsInvoice) == true)
+            if (Control.CheckDataSet(dsInvoice) == true)
             {
                 output = new MstPolicyStatement[dsInvoice.Tables[0].Rows.Count];
 

@@ -49,7 +49,7 @@ namespace DorviRa
             };
             // The type code is matched as a substring while the description must match exactly.
             DataSet ds = SQL_HELLPER.Data_Set(ref ret, "SELECT * FROM [tbl_mst_ranges] where [type_code] like '%' + @type_code + '%' and [description] = @description ;", parameters, "showman");
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 s = new MstRanges[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < s.Length; i++)

@@ -43,7 +43,7 @@ namespace DorviRa
             int rowAffected = 0;
 
             DataSet dsInvoice = SQL_HELLPER.Data_Set(ref rowAffected, "select * from tbl_mst_push_notification;", null, "showman");
-            if (Controool.CheckDataSet(dsInvoice) == true)
+            if (Control.CheckDataSet(dsInvoice) == true)
             {
                 output = new MstReg[dsInvoice.Tables[0].Rows.Count];
                 for (int i = 0; i < dsInvoice.Tables[0].Rows.Count; i++)

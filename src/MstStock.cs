@@ -357,7 +357,7 @@ namespace DorviRa
             // Column order is not relied on later: rows are read by column name, so only the names
             // and aliases in the query matter.
             DataSet ds = SQL_HELLPER.Data_Set(ref aff, req, null, "showman");
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 // The array gets one slot more than the row count because the last element is an
                 // end marker whose codes and flags are all "Done"; callers that iterate must stop
@@ -445,7 +445,7 @@ namespace DorviRa
             // first.
             DataSet ds = SQL_HELLPER.Data_Set(ref aff, "SELECT * " +
                                                " FROM tbl_mst_stock s where stk_Code ='" + EscapeSqlLiteral(stk_code) + "'", null, "showman");
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 // SELECT * is read by column name, so the table must keep every column used below,
                 // including offer. Like the other lists, this one ends with a "Done" marker
@@ -525,7 +525,7 @@ namespace DorviRa
             DataSet ds = SQL_HELLPER.Data_Set(ref aff, "SELECT top 25 s.stk_code, s.stk_desc, s.cat_code, s.model_code, s.sel_price, s.on_sale, s.created_by, " +
                                         "s.created_dt, s.upd_by, s.upd_dt, s.active, s.ws_price, s.shelf_price, s.shw_price2, s.shw_price3,s.shw_price4, s.shw_price5, s.shw_price6 , s.ws_price2,s.ws_price3,s.ws_price4,s.ws_price5,s.ws_price6 ,isnull(s.offer , '') offer " +
                                         "FROM tbl_mst_stock s where stk_Code='" + EscapeSqlLiteral(stk_code) + "';", null, "showman");
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 // Only row 0 is used, so no "Done" end marker is appended here.
                 MST = new
@@ -655,7 +655,7 @@ namespace DorviRa
             SPs[2] = new SqlParameter("@model_code", model_code);
 
             DataSet ds = SQL_HELLPER.Data_Set(ref aff, "GetMstStocksByDesc", SPs, "showman");
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 // The rows come from the stored procedure GetMstStocksByDesc, and the list ends
                 // with a "Done" marker element like the other lists.
@@ -740,7 +740,7 @@ namespace DorviRa
             SPs[0] = new SqlParameter("@brand_code", mst.brand_code);
             SPs[1] = new SqlParameter("@cat_code", mst.cat_code);
             DataSet ds = SQL_HELLPER.Data_Set(ref aff, "GetStockByBrandAndCat", SPs, "showman");
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 // This array has exactly one element per row and no "Done" end marker, unlike
                 // GetMstStock, GetStock and GetMstStocksByDesc.
@@ -800,7 +800,7 @@ namespace DorviRa
                 SqlParameter[] SPs = new SqlParameter[]{new SqlParameter("@model_code", model_code),
                                                         new SqlParameter("@cat_code", cat_code)};
                 ds = SQL_HELLPER.Data_Set(ref aff, "spr_Get_Stock_By_Model_and_Cat", SPs, "showman");
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
                 {
                     // One element per row and no "Done" end marker; only stk_code and stk_desc are
                     // filled in.

@@ -62,7 +62,7 @@ namespace DorviRa
                           from tbl_gen_stock_on_hand h inner join tbl_mst_stock s on s.stk_code = h.stk_code
                           where h.loc_code = @loc_code and h.mobile_type = 'SL' and h.qty > 0 order by h.stk_code", new SqlParameter[] { new SqlParameter("@loc_code", loc_code ?? "") }, "showman");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 results = new MstStockDollar[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < results.Length; i++)

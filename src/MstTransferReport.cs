@@ -65,7 +65,7 @@ namespace DorviRa
 				        inner join tbl_msT_stock s on d.stk_code=s.stk_code
                     where  Convert(varchar(10),  H.trn_dt, 120) >='" + DateTime.Now.AddHours(8.00).ToString("yyyy-MM-dd") + @"' AND  Convert(varchar(10),  H.trn_dt, 120)  <=  '" + DateTime.Now.AddHours(8.00).ToString("yyyy-MM-dd") + @"';", null, "showman");
 
-                if (Controool.CheckDataSet(dsTrf) == true)
+                if (Control.CheckDataSet(dsTrf) == true)
                 {
                     // One extra slot is allocated for the sentinel record appended after the data
                     // rows.

@@ -42,7 +42,7 @@ namespace DorviRa
             DataSet ds = SQL_HELLPER.Data_Set(ref count, @"select user_code, user_name, user_type, loc_code
                           from tbl_mst_user ;", null, "showman");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 results = new MstUser[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < results.Length; i++)
@@ -63,7 +63,7 @@ namespace DorviRa
         {
             int count = 0;
             DataSet ds = SQL_HELLPER.Data_Set(ref count, "select distinct ip_address from tbl_mst_user where ip_address is not null and ip_address<>'' order by ip_address;", null, "showman");
-            if (!Controool.CheckDataSet(ds))
+            if (!Control.CheckDataSet(ds))
                 return null;
             return string.Join(",", ds.Tables[0].Rows.Cast<DataRow>().Select(r => r[0].ToString()));
         }

@@ -57,7 +57,7 @@ namespace DorviRa
             // max(visit_dt) yields one row even when the customer has no visits, with a null value
             // in it: then the result stays null.
             DataSet dsInvoice = SQL_HELLPER.Data_Set(ref rowAffected, "select max(visit_dt) from tbl_sal_visit where custm_code='" + (custm_code ?? "").Replace("'", "''") + "';", null, "showman");
-            if (Controool.CheckDataSet(dsInvoice) == true && dsInvoice.Tables[0].Rows[0][0] != DBNull.Value)
+            if (Control.CheckDataSet(dsInvoice) == true && dsInvoice.Tables[0].Rows[0][0] != DBNull.Value)
             {
                 for (int i = 0; i < dsInvoice.Tables[0].Rows.Count; i++)
                 {

@@ -40,7 +40,7 @@ namespace DorviRa
 
             DataSet dsInvoice = SQL_HELLPER.Data_Set(ref rowAffected, @"select brand_code, cat_code,  warranty
                           from tbl_warranty ;", null, "showman");
-            if (Controool.CheckDataSet(dsInvoice) == true)
+            if (Control.CheckDataSet(dsInvoice) == true)
             {
                 output = new MstWarranty[dsInvoice.Tables[0].Rows.Count];
 

@@ -44,7 +44,7 @@ namespace DorviRa
             // stays inside the string literal; a null tblName matches only an empty-string
             // tblName.
             DataSet dsInvoice = SQL_HELLPER.Data_Set(ref rowAffected, "SELECT * FROM [tbl_mst_policyStatement] where tblName='" + (tblName ?? "").Replace("'", "''") + "'  ;", null, "showman");
-            if (Controool.CheckDataSet(dsInvoice) == true)
+            if (Control.CheckDataSet(dsInvoice) == true)
             {
                 output = new Mstpolicy[dsInvoice.Tables[0].Rows.Count];
 

@@ -54,7 +54,7 @@ namespace DorviRa
             
             NakabaNews[] result = null;
             DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT, "ph_spr_GetNakabaNews", null, "showman");
-            if (Controool.CheckDataSet(DS) == true)
+            if (Control.CheckDataSet(DS) == true)
             {
                 result = new NakabaNews[DS.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)

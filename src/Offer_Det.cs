@@ -39,7 +39,7 @@ namespace DorviRa
             int REC_CNT = 0;
             Offer_Det[] result = null;
             DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT, sql, null, "showman");
-            if (Controool.CheckDataSet(DS) == true)
+            if (Control.CheckDataSet(DS) == true)
             {
                 result = new Offer_Det[DS.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)

@@ -172,7 +172,7 @@ namespace DorviRa
             
             try
             {
-                if (Controool.CheckDataSet(DS) == true)
+                if (Control.CheckDataSet(DS) == true)
                 {
                     result = new Offer_Hdr[DS.Tables[0].Rows.Count];
                     for (int i = 0; i < result.Length; i++)
@@ -215,7 +215,7 @@ namespace DorviRa
 
             try
             {
-                if (Controool.CheckDataSet(DS) == true)
+                if (Control.CheckDataSet(DS) == true)
                 {
                     result = new Offer_Hdr[DS.Tables[0].Rows.Count];
                     for (int i = 0; i < result.Length; i++)

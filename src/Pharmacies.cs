@@ -177,7 +177,7 @@ namespace DorviRa
          
 
             DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT, "ph_spr_GetPharmacybyInsuranceCompany", sqlParameters, "showman");
-            if (Controool.CheckDataSet(DS) == true)
+            if (Control.CheckDataSet(DS) == true)
             {
                 result = new Pharmacies[DS.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)
@@ -203,7 +203,7 @@ namespace DorviRa
                                                            where ph.company_id=ic.company_id and Date='"+safeDate+"'";
 
             DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT,strSQL, null, "showman");
-            if (Controool.CheckDataSet(DS) == true)
+            if (Control.CheckDataSet(DS) == true)
             {
                 result = new Pharmacies[DS.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)
@@ -235,7 +235,7 @@ namespace DorviRa
                 sqlParameters[0] = new SqlParameter("@region",region);
              
                 DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT, "ph_Getpharmacybyregion", sqlParameters, "showman");
-                if (Controool.CheckDataSet(DS) == true)
+                if (Control.CheckDataSet(DS) == true)
                 {
                     result = new Pharmacies[DS.Tables[0].Rows.Count];
                     for (int i = 0; i < result.Length; i++)
@@ -272,7 +272,7 @@ namespace DorviRa
                 Pharmacies[] result = null;              
 
                 DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT, "select distinct ph.region_code,ph.region_name from tbl_mst_region re , ph_Pharmacies ph where re.region_code=ph.region_code", null, "showman");
-                if (Controool.CheckDataSet(DS) == true)
+                if (Control.CheckDataSet(DS) == true)
                 {
                     result = new Pharmacies[DS.Tables[0].Rows.Count];
                     for (int i = 0; i < result.Length; i++)

@@ -291,7 +291,7 @@ namespace DorviRa
 
             try
             {
-                if (Controool.CheckDataSet(d))
+                if (Control.CheckDataSet(d))
                 {
                     for (int a = 0; a < d.Tables[0].Rows.Count; a++)
                     {

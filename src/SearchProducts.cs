@@ -129,7 +129,7 @@ namespace DorviRa
 
                 DataSet d = SQL_HELLPER.Data_Set(ref ret, "GetPrice", null,"showman");
 
-                if (Controool.CheckDataSet(d))
+                if (Control.CheckDataSet(d))
                 {
                     array = new SearchProducts[d.Tables[0].Rows.Count];
 

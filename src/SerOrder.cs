@@ -118,7 +118,7 @@ namespace DorviRa
             parm[1] = new SqlParameter("@id", (object)id ?? DBNull.Value);
             DataSet ds = SQL_HELLPER.Data_Set(ref error, " SELECT * FROM [udf_get_ver_link] (@text,@id)", parm, "showman");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 ser_lst = new SerOrder[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < ser_lst.Length; i++)

@@ -75,7 +75,7 @@ namespace DorviRa
         }
         public string CheckShowmanVersion(string last_ver)
         {
-            return Controool.CheckShowmanVersion(last_ver);
+            return Control.CheckShowmanVersion(last_ver);
         }
         public string GetAppSerial2(string stk_code, string loc_code, string user_code)
         {

@@ -69,7 +69,7 @@ namespace DorviRa
             DataSet ds = SQL_HELLPER.Data_Set(ref error, "spr_Get_Showrooms_Sites", null, "showman");
             try
             {
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
                 {
                     AS_lst = new Showrooms_Sites[ds.Tables[0].Rows.Count];
                     for (int i = 0; i < AS_lst.Length; i++)

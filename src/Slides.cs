@@ -58,7 +58,7 @@ namespace DorviRa
             DataSet ds = SQL_HELLPER.Data_Set(ref error, "ZENVATRA_Spr_GetSlides", null, "showman");     // name of the stored procedure to be called by command
             try
             {
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
                 {
                     c_arry = new Slides[ds.Tables[0].Rows.Count];
 

@@ -37,7 +37,7 @@ namespace DorviRa
             int error = 0;
             DataSet ds = SQL_HELLPER.Data_Set(ref error, "SELECT * FROM dbo.tbl_zenvatra_mobile_software", null, "culture");
 
-            if (Controool.CheckDataSet(ds))
+            if (Control.CheckDataSet(ds))
             {
                 s_Lst = new SocialSoftware[ds.Tables[0].Rows.Count];
                 for (int i = 0; i < s_Lst.Length; i++)

@@ -57,7 +57,7 @@ namespace DorviRa
 						                    inner join tbl_mst_region r on c.region_code=r.region_code
                     where cu.loc_code='" + safeLoc + "'", null, "showman");
 
-          if (Controool.CheckDataSet(ds))
+          if (Control.CheckDataSet(ds))
           {
               results = new mstcustomer[ds.Tables[0].Rows.Count];
               for (int i = 0; i < results.Length; i++)

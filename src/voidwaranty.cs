@@ -38,7 +38,7 @@ public class voidwaranty
        string qry = "select void_wty,wty_end_dt from tbl_gen_warranty where mobile_slno=@mobile_slno ;";
        SqlParameter[] param = new SqlParameter[] { new SqlParameter("@stmt", qry), new SqlParameter("@params", "@mobile_slno varchar(8000)"), new SqlParameter("@mobile_slno", mobile_slno ?? "") };
        DataSet dsWarranty = SQL_HELLPER.Data_Set(ref error, "sp_executesql", param, "showman");
-       if (Controool.CheckDataSet(dsWarranty))
+       if (Control.CheckDataSet(dsWarranty))
        {
            voidwarantyArray = new voidwaranty[dsWarranty.Tables[0].Rows.Count];
            for (int i = 0; i < voidwarantyArray.Length; i++)

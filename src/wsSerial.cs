@@ -380,11 +380,11 @@ namespace DorviRa
                 DataSet ds = SQL_HELLPER.Data_Set(ref ret, "spr_check_transfer", aPrams,"showman");
                 DataSet ds2 = SQL_HELLPER.Data_Set(ref ret, "select loc_type2 from tbl_mst_location where loc_code='" + (loc_code ?? "").Replace("'", "''") + "'", null,"showman");
 
-                if (Controool.CheckDataSet(ds))
+                if (Control.CheckDataSet(ds))
 	            {
                     string loc_transfer_to = "";
 
-                    if (Controool.CheckDataSet(ds2))
+                    if (Control.CheckDataSet(ds2))
                     {
                         // If the target is type "V" or any other non-"R" type, the serial moves to
                         // the wholesale store. Only when both the requested location and the
@@ -392,15 +392,15 @@ namespace DorviRa
                         // no location row exists, loc_transfer_to stays "".
                         if (ds2.Tables[0].Rows[0]["loc_type2"].ToString().ToUpper() == "V")
                         {
-                            loc_transfer_to = Controool.GetWholsaleStore();
+                            loc_transfer_to = Control.GetWholsaleStore();
                         }
                         else if (ds2.Tables[0].Rows[0]["loc_type2"].ToString().ToUpper().Trim() == "R" && ds.Tables[0].Rows[0]["loc_type2"].ToString().ToUpper().Trim() == "R")
                         {
-                            loc_transfer_to = Controool.GetSecondaryShowroom();
+                            loc_transfer_to = Control.GetSecondaryShowroom();
                         }
                         else
                         {
-                            loc_transfer_to = Controool.GetWholsaleStore();
+                            loc_transfer_to = Control.GetWholsaleStore();
                         }
                         
                     }
@@ -561,9 +561,9 @@ namespace DorviRa
                     // The receipt is recorded at the main store first, so the serial exists there
                     // before it is transferred to loc_code.
                     if (wsSerial.GenerateBulkMobilReceiptNo(user_code, "SalesExecutive,", receipt, online_serial, stk_code,
-                                   1, "Auto", Controool.GetMstStore(), user_code, 0, 0, "U004", 0) == "" ||
+                                   1, "Auto", Control.GetMstStore(), user_code, 0, 0, "U004", 0) == "" ||
                         string.IsNullOrEmpty(wsSerial.GenerateTransferNo(user_code, "SalesExecutive,", online_serial, "SL", "", "1",
-                    "0", "Auto", "Auto", Controool.GetMstStore(), loc_code, Controool.GetMstStore(), user_code, "U004").strTransferNo))
+                    "0", "Auto", "Auto", Control.GetMstStore(), loc_code, Control.GetMstStore(), user_code, "U004").strTransferNo))
                         throw new Exception("Serial " + online_serial + " was not received and moved to " + loc_code);
                 }
                 else
@@ -580,9 +580,9 @@ namespace DorviRa
                         string loc = data.Tables[0].Rows[0]["loc_code"].ToString();
 
                         if (string.IsNullOrEmpty(wsSerial.GenerateTransferNo(user_code, "SalesExecutive,", serial, "SL", "", "1",
-                        "0", "Auto", "Auto", loc, Controool.GetMstStore(), Controool.GetMstStore(), user_code,"U004").strTransferNo) ||
+                        "0", "Auto", "Auto", loc, Control.GetMstStore(), Control.GetMstStore(), user_code,"U004").strTransferNo) ||
                             string.IsNullOrEmpty(wsSerial.GenerateTransferNo(user_code,"SalesExecutive,",serial, "SL", "", "1",
-                        "0","Auto","Auto",Controool.GetMstStore(),loc_code,Controool.GetMstStore(),user_code, "U004").strTransferNo))
+                        "0","Auto","Auto",Control.GetMstStore(),loc_code,Control.GetMstStore(),user_code, "U004").strTransferNo))
                             throw new Exception("Serial " + serial + " was not moved to " + loc_code);
 
                         online_serial = serial;

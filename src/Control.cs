@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 
 namespace DorviRa
 {
-    public class Controool
+    public class Control
     {
         public static bool CheckDataSet(DataSet temp)
         {
