@@ -37,7 +37,7 @@ namespace DorviRa
                 new SqlParameter("@created_dt", (object)created_dt ?? DBNull.Value),
                 new SqlParameter("@notes", (object)notes ?? DBNull.Value)
             };
-            return SQL_HELLPER.Nou_Query(ref rowAffected, "insert into tbl_availability_products (stk_code, rep_stk_code, loc_code, created_by, created_dt, notes) values (@stk_code, @rep_stk_code, @loc_code, @created_by, @created_dt, @notes)", prm, "showman") > 0;
+            return SQL_HELLPER.Non_Query(ref rowAffected, "insert into tbl_availability_products (stk_code, rep_stk_code, loc_code, created_by, created_dt, notes) values (@stk_code, @rep_stk_code, @loc_code, @created_by, @created_dt, @notes)", prm, "showman") > 0;
         }
     }
 }

@@ -652,7 +652,7 @@ namespace DorviRa
                     new SqlParameter("@user_code",user_code)
                 };
                 parameters[2].Direction = System.Data.ParameterDirection.Output;
-                if (SQL_HELLPER.Nou_Query(ref Out, "spr_Update_Insert_tbl_mst_customer_CentralPayment", parameters, "showman") > 0)
+                if (SQL_HELLPER.Non_Query(ref Out, "spr_Update_Insert_tbl_mst_customer_CentralPayment", parameters, "showman") > 0)
                 {
                     return int.Parse(parameters[2].Value.ToString());
                 }
@@ -680,7 +680,7 @@ namespace DorviRa
                     new SqlParameter("@isUrgent",isUrgent),
                     new SqlParameter("@isFeed",isFeed)
                 };
-                if (SQL_HELLPER.Nou_Query(ref Out, "spr_Insert_Sales_Unit_Request_New", parameters, "showman") > 0)
+                if (SQL_HELLPER.Non_Query(ref Out, "spr_Insert_Sales_Unit_Request_New", parameters, "showman") > 0)
                 {
                     return true;
                 }

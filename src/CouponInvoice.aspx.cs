@@ -117,7 +117,7 @@ namespace DorviRa
 
                         int u_status = 0;
 
-                        u_status = SQL_HELLPER.Nou_Query(ref status, sql2, null, db: "showman");
+                        u_status = SQL_HELLPER.Non_Query(ref status, sql2, null, db: "showman");
 
                         // Success requires exactly one affected row, as coupon_slno is expected to
                         // identify a single coupon.

@@ -96,7 +96,7 @@ namespace DorviRa
 
 
         /// <summary>
-        /// Returns true only when Nou_Query reports a positive result; zero or less gives false,
+        /// Returns true only when Non_Query reports a positive result; zero or less gives false,
         /// while exceptions propagate.
         /// </summary>
         public static bool AddNewExpens(string loc_code, double value, string reson, string pact, string first)
@@ -114,7 +114,7 @@ namespace DorviRa
                     new SqlParameter("@r_expense",pact=="N"?"Y":"N")};
 
                                       
-                if (SQL_HELLPER.Nou_Query(ref rowAffected, "spr_insert_expense", prm, "showman") > 0)
+                if (SQL_HELLPER.Non_Query(ref rowAffected, "spr_insert_expense", prm, "showman") > 0)
                 {
                     return true;
                 }
@@ -150,7 +150,7 @@ namespace DorviRa
                 };
                  
 
-                if (SQL_HELLPER.Nou_Query(ref rowAffected, "spr_insert_expense", prm, "showman") > 0)
+                if (SQL_HELLPER.Non_Query(ref rowAffected, "spr_insert_expense", prm, "showman") > 0)
                 {
                     return true;
                 }

@@ -62,7 +62,7 @@ namespace DorviRa
                 sqlitems[7] = new SqlParameter("@strReceiptNo", SqlDbType.VarChar,11);
                 sqlitems[7].Direction = ParameterDirection.Output;
 
-                SQL_HELLPER.Nou_Query(ref status, "spr_Generate_req_receipt_by_sl_Acc", sqlitems,db:"showman");
+                SQL_HELLPER.Non_Query(ref status, "spr_Generate_req_receipt_by_sl_Acc", sqlitems,db:"showman");
 
                 return sqlitems[7].Value.ToString();
             }

@@ -216,7 +216,7 @@ namespace DorviRa
 
                 // The affected-row count comes back as text; a caller sees "0" when nothing was
                 // written.
-                int x = SQL_HELLPER.Nou_Query(ref res, "spr_insert_sales_invoice_offline_mob", par, "showman");
+                int x = SQL_HELLPER.Non_Query(ref res, "spr_insert_sales_invoice_offline_mob", par, "showman");
                 return x.ToString();
             }
             catch (Exception ex)
@@ -244,7 +244,7 @@ namespace DorviRa
                      new SqlParameter("@details",temp.Det)
                 };
 
-                int x = SQL_HELLPER.Nou_Query(ref res, "spr_Update_Sales_Invoice_for_Showman", par, "showman");
+                int x = SQL_HELLPER.Non_Query(ref res, "spr_Update_Sales_Invoice_for_Showman", par, "showman");
                 if (x > 0) return 1;
                 else return 0;
             }
@@ -660,7 +660,7 @@ namespace DorviRa
                             new SqlParameter("@coupon_amount",SqlDbType.Int)
                         };
                 par[2].Direction = ParameterDirection.Output;
-                int x = SQL_HELLPER.Nou_Query(ref rs, "spr_use_coupon_for_showman", par, "showman");
+                int x = SQL_HELLPER.Non_Query(ref rs, "spr_use_coupon_for_showman", par, "showman");
                 if (x > 0)
                 {
                     res = "Use Coupon Done Successfully...Coupon Amount : " + par[2].Value.ToString();

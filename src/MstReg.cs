@@ -78,7 +78,7 @@ namespace DorviRa
                     
                 };
 
-                  SQL_HELLPER.Nou_Query(ref rowAffected, "[spr_insert_tbl_mst_push_notification]", prms, "showman");
+                  SQL_HELLPER.Non_Query(ref rowAffected, "[spr_insert_tbl_mst_push_notification]", prms, "showman");
 
               }
               catch (Exception ex)

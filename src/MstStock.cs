@@ -615,7 +615,7 @@ namespace DorviRa
                 SPs[12].Direction = ParameterDirection.Output;
                 SPs[13].Direction = ParameterDirection.Output;
                 SPs[14].Direction = ParameterDirection.Output;
-                SQL_HELLPER.Nou_Query(ref aff, "spr_Generate_transferNo3thParty_with_serials", SPs, "showman");
+                SQL_HELLPER.Non_Query(ref aff, "spr_Generate_transferNo3thParty_with_serials", SPs, "showman");
             }
             catch (Exception ex)
             {

@@ -79,7 +79,7 @@ namespace DorviRa
 
           /// <summary>
           /// The visit_code passed in is sent to the procedure, and on return it is overwritten
-          /// with the value Nou_Query returns.
+          /// with the value Non_Query returns.
           /// </summary>
           public static void InsertVisit(ref MstVisit temp)
           {
@@ -98,8 +98,8 @@ namespace DorviRa
                     ,                    
                 };
 
-                  // visit_code receives whatever integer Nou_Query returns from the procedure.
-                  temp.visit_code = SQL_HELLPER.Nou_Query(ref rowAffected, "[spr_InertVisitForLocation_mob]", prms, "showman");
+                  // visit_code receives whatever integer Non_Query returns from the procedure.
+                  temp.visit_code = SQL_HELLPER.Non_Query(ref rowAffected, "[spr_InertVisitForLocation_mob]", prms, "showman");
 
 
               }

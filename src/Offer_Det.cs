@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 namespace DorviRa
 {
     /// <summary>
-    /// A stock item of an offer: the detail rows of the offers whose headers Offer_Hdr.GettOfferHdrs reads
+    /// A stock item of an offer: the detail rows of the offers whose headers Offer_Hdr.GetOfferHdrs reads
     /// (active, not yet ended).
     /// </summary>
     [Serializable]
@@ -23,7 +23,7 @@ namespace DorviRa
 
         const string Current = " from [tbl_mst_new_offer_det] d inner join [tbl_mst_new_offer_hdr] h on h.offer_no=d.offer_no where h.active='Y' and (SELECT [samabco].[udf_getDate] ()) < h.end_dt + 1";
 
-        public static Offer_Det[] GettOfferDets()
+        public static Offer_Det[] GetOfferDets()
         {
             return Read("select d.offer_no,d.stk_code,d.qty,d.price" + Current + " order by h.end_dt,d.offer_no,d.stk_code;", true);
         }

@@ -162,7 +162,7 @@ namespace DorviRa
             this.Offer_spec = offer_spec;
         }
 
-        public static Offer_Hdr[] GettOfferHdrs()
+        public static Offer_Hdr[] GetOfferHdrs()
         {
             int REC_CNT = 0;
 
@@ -205,7 +205,7 @@ namespace DorviRa
             }
         }
 
-        public static Offer_Hdr[] GettOfferHdrs2()
+        public static Offer_Hdr[] GetOfferHdrs2()
         {
             int REC_CNT = 0;
 

@@ -34,7 +34,7 @@ namespace DorviRa
             DataSet DS = SQL_HELLPER.Data_Set(ref REC_CNT, "select offer_no,offer_desc,start_dt,end_dt,offer_spec,val from [tbl_mst_new_offer_hdr] where active='Y' and (SELECT [samabco].[udf_getDate] ()) < end_dt + 1 order by end_dt asc;", null, "showman");
             if (Control.CheckDataSet(DS) == true)
             {
-                Offer_Det[] dets = Offer_Det.GettOfferDets() ?? new Offer_Det[0];
+                Offer_Det[] dets = Offer_Det.GetOfferDets() ?? new Offer_Det[0];
                 result = new Offers[DS.Tables[0].Rows.Count];
                 for (int i = 0; i < result.Length; i++)
                 {

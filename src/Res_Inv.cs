@@ -211,7 +211,7 @@ namespace DorviRa
                                         new SqlParameter("@details",temp.det)
                                         };
 
-                int result = SQL_HELLPER.Nou_Query(ref ret, "spr_insert_sales_resinvoice_offline_mob", ePrams, "showman");
+                int result = SQL_HELLPER.Non_Query(ref ret, "spr_insert_sales_resinvoice_offline_mob", ePrams, "showman");
                 return result.ToString();
             }
             catch (Exception e)

@@ -60,7 +60,7 @@ namespace DorviRa
             return error;
         }
 
-        public static int Nou_Query(ref int error, string procedureName, SqlParameter[] commcoll = null, string db = "showman")
+        public static int Non_Query(ref int error, string procedureName, SqlParameter[] commcoll = null, string db = "showman")
         {
             int e;
             try

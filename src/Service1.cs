@@ -253,7 +253,7 @@ namespace DorviRa
         }
         public Offer_Det[] GetOfferDet()
         {
-            return Offer_Det.GettOfferDets();
+            return Offer_Det.GetOfferDets();
         }
         public Offer_Det[] getoffercodes()
         {
@@ -261,7 +261,7 @@ namespace DorviRa
         }
         public Offer_Hdr[] GetOfferHdr()
         {
-            return Offer_Hdr.GettOfferHdrs();
+            return Offer_Hdr.GetOfferHdrs();
         }
         public Offers[] GetOffers()
         {
@@ -285,7 +285,7 @@ namespace DorviRa
         }
         public Offer_Hdr[] GetOfferHdr2()
         {
-            return Offer_Hdr.GettOfferHdrs2();
+            return Offer_Hdr.GetOfferHdrs2();
         }
         public string GetImagePathByStkCode(string stk_code)
         {

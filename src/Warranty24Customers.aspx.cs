@@ -132,7 +132,7 @@ namespace DorviRa
                 param[2] = new SqlParameter("@custm_code", SqlDbType.Int);
                 param[2].Direction = ParameterDirection.Output;
                 param[3] = new SqlParameter("@user_code", user_code);
-                SQL_HELLPER.Nou_Query(ref error, "spr_Update_Insert_tbl_mst_customer_for_warranty24", param, "showman");
+                SQL_HELLPER.Non_Query(ref error, "spr_Update_Insert_tbl_mst_customer_for_warranty24", param, "showman");
 
                 return int.Parse(param[2].Value.ToString());
             }
@@ -147,7 +147,7 @@ namespace DorviRa
                 param[0] = new SqlParameter("@custm_code", custm_code);
                 param[1] = new SqlParameter("@mobile_slno", serial);
                 param[2] = new SqlParameter("@warranty_stk_code", warranty_stk_code);
-                int result = SQL_HELLPER.Nou_Query(ref error, "spr_insert_tbl_warranty24_customers", param, "showman");
+                int result = SQL_HELLPER.Non_Query(ref error, "spr_insert_tbl_warranty24_customers", param, "showman");
                 if (result > 0) { return true; }
                 else { return false; }
             }
@@ -162,7 +162,7 @@ namespace DorviRa
                 param[0] = new SqlParameter("@user_code", user_code);
                 param[1] = new SqlParameter("@mobile_slno", serial);
                 param[2] = new SqlParameter("@warranty_stk_code", warranty_stk_code);
-                int result = SQL_HELLPER.Nou_Query(ref error, "spr_Update_GetWarranty_For_Warranty24", param, "showman");
+                int result = SQL_HELLPER.Non_Query(ref error, "spr_Update_GetWarranty_For_Warranty24", param, "showman");
                 if (result > 0) { return true; }
                 else { return false; }
             }

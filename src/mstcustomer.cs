@@ -94,7 +94,7 @@ namespace DorviRa
           parm[1] = new SqlParameter("@phone1", phone1);
           parm[2] = new SqlParameter("@custm_code", SqlDbType.VarChar, 11);
           parm[2].Direction = ParameterDirection.Output;
-          SQL_HELLPER.Nou_Query(ref count, "[spr_Insert_tbl_mst_customer_APP2017]", parm, "showman");
+          SQL_HELLPER.Non_Query(ref count, "[spr_Insert_tbl_mst_customer_APP2017]", parm, "showman");
           return parm[2].Value.ToString();
       }
 
@@ -106,7 +106,7 @@ namespace DorviRa
           parm[1] = new SqlParameter("@phone1", phone1);
           parm[2] = new SqlParameter("@custm_code", SqlDbType.VarChar, 11);
           parm[2].Direction = ParameterDirection.Output;
-          SQL_HELLPER.Nou_Query(ref count, "[ADDnewCustomar4Showman]", parm, "showman");
+          SQL_HELLPER.Non_Query(ref count, "[ADDnewCustomar4Showman]", parm, "showman");
           return parm[2].Value.ToString();
       }
        
@@ -119,7 +119,7 @@ namespace DorviRa
           parm[2] = new SqlParameter("@whatsapp", whatsapp);
           parm[3] = new SqlParameter("@custm_code", SqlDbType.VarChar, 11);
           parm[3].Direction = ParameterDirection.Output;
-          SQL_HELLPER.Nou_Query(ref count, "[ADDnewCustomar4Showman_new]", parm, "showman");
+          SQL_HELLPER.Non_Query(ref count, "[ADDnewCustomar4Showman_new]", parm, "showman");
           return parm[3].Value.ToString();
       }
 
@@ -134,7 +134,7 @@ namespace DorviRa
           parm[3].Direction = ParameterDirection.Output;
           parm[4] = new SqlParameter("@not", SqlDbType.NVarChar, 1000);
           parm[4].Direction = ParameterDirection.Output;
-          SQL_HELLPER.Nou_Query(ref count, "spr_Insert_tbl_mst_customer_APP2017_2", parm, "showman");
+          SQL_HELLPER.Non_Query(ref count, "spr_Insert_tbl_mst_customer_APP2017_2", parm, "showman");
           return parm[4].Value.ToString();
       }
 

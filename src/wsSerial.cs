@@ -112,7 +112,7 @@ namespace DorviRa
 
                 prm[1].Direction = ParameterDirection.Output;
 
-                SQL_HELLPER.Nou_Query(ref ret, "spr_Generate_ReceiptNo", prm,"showman");
+                SQL_HELLPER.Non_Query(ref ret, "spr_Generate_ReceiptNo", prm,"showman");
 
                 return prm[1].Value.ToString();
             }
@@ -176,7 +176,7 @@ namespace DorviRa
                 prm[13].Direction = ParameterDirection.Output;
                 prm[14].Direction = ParameterDirection.Output;
 
-                int x = SQL_HELLPER.Nou_Query(ref ret,
+                int x = SQL_HELLPER.Non_Query(ref ret,
                                           "spr_Generate_transferNo", prm,"showman");
 
                 ZENVATRA_Components.clsStoreAcc_Trn.StructStrTransResult result = new  ZENVATRA_Components.clsStoreAcc_Trn.StructStrTransResult();
@@ -440,7 +440,7 @@ namespace DorviRa
                         ret = 0;
 
                         helper = "5555";
-                        SQL_HELLPER.Nou_Query(ref ret, "[spr_Generate_transferNo_2]", iPrams,"showman");
+                        SQL_HELLPER.Non_Query(ref ret, "[spr_Generate_transferNo_2]", iPrams,"showman");
 
                         // The same parameter array is reused for the return trip with issue and
                         // receive swapped. Output parameters still hold the first call's values as
@@ -450,7 +450,7 @@ namespace DorviRa
                         iPrams[8] = new SqlParameter("@strLocCode", loc_transfer_to);
                         
                         helper = "4444";
-                        SQL_HELLPER.Nou_Query(ref ret, "[spr_Generate_transferNo_2]", iPrams,"showman");
+                        SQL_HELLPER.Non_Query(ref ret, "[spr_Generate_transferNo_2]", iPrams,"showman");
 
                         MstStock s = MstStock.GetMstStockByStkCode(ds.Tables[0].Rows[0]["stk_code"].ToString());
 
