@@ -111,7 +111,7 @@ namespace DorviRa
         /// This function is used to get the wholesale store.
         /// </summary>
         /// <returns></returns>
-        public static string GetWholsaleStore()
+        public static string GetWholesaleStore()
         {
             int Out = 0;
             object res;

@@ -369,13 +369,13 @@ namespace DorviRa
         /// <summary>
         /// Returns null when no invoice carries this offline number; an error is thrown on.
         /// </summary>
-        public static string GetInvoiceHdrNoByOfflineNo(string offline_invocie_number)
+        public static string GetInvoiceHdrNoByOfflineNo(string offline_invoice_number)
         {
             try
             {
                 int res = 0;
                 object x = SQL_HELLPER.Scalar(ref res,
-                    "select inv_no from [tbl_sal_invoice_hdr] where offline_inv_no='" + SqlText(offline_invocie_number) + "' ;", null, "showman");
+                    "select inv_no from [tbl_sal_invoice_hdr] where offline_inv_no='" + SqlText(offline_invoice_number) + "' ;", null, "showman");
                 if (x != null && x != DBNull.Value) return x.ToString();
                 else return null;
             }
@@ -384,14 +384,14 @@ namespace DorviRa
                 throw ex;
             }
         }
-        public static string GetInvoiceHdrTrnDtByOfflineNo(string offline_invocie_number)
+        public static string GetInvoiceHdrTrnDtByOfflineNo(string offline_invoice_number)
         {
             try
             {
                 int res = 0;
                 DateTime dt = new DateTime();
                 object x = SQL_HELLPER.Scalar(ref res,
-                    "select trn_dt from [tbl_sal_invoice_hdr] where offline_inv_no='" + SqlText(offline_invocie_number) + "' ;", null, "showman");
+                    "select trn_dt from [tbl_sal_invoice_hdr] where offline_inv_no='" + SqlText(offline_invoice_number) + "' ;", null, "showman");
                 // With no row, Convert.ToDateTime(null) gives DateTime.MinValue, so the result is
                 // "0001-01-01 00:00:00Z" rather than null.
                 dt = x != null && x != DBNull.Value ? Convert.ToDateTime(x) : Convert.ToDateTime(null);
@@ -407,12 +407,12 @@ namespace DorviRa
         /// absent the lookup throws and the caller gets the fixed "11111" marker in Offline_inv_no.
         /// Only the first matching row is used.
         /// </summary>
-        public static Inv_hdr GetInvoiceHdrByOfflineNo(string offline_invocie_number)
+        public static Inv_hdr GetInvoiceHdrByOfflineNo(string offline_invoice_number)
         {
             int rs = 0;
             Inv_hdr obj = null;
             DataSet ds = SQL_HELLPER.Data_Set(ref rs,
-                "select * from [tbl_sal_invoice_hdr] where offline_inv_no='" + SqlText(offline_invocie_number) + "' ;", (SqlParameter[])null, "showman");
+                "select * from [tbl_sal_invoice_hdr] where offline_inv_no='" + SqlText(offline_invoice_number) + "' ;", (SqlParameter[])null, "showman");
             try
             {
                 if (Control.CheckDataSet(ds))

@@ -173,13 +173,13 @@ namespace DorviRa
         /// <summary>
         /// Initializes a new instance of the <see cref="MstStock"/> class.
         /// </summary>
-        /// <param name="barnd_code">The barnd_code.</param>
+        /// <param name="brand_code">The brand_code.</param>
         /// <param name="cat_code">The cat_code.</param>
-        public MstStock(string barnd_code, string cat_code)
+        public MstStock(string brand_code, string cat_code)
         {
             // Only the brand and category are set. This instance serves as a filter carrier for
             // GetMstStockByBrandAndCat.
-            this.brand_code = barnd_code;
+            this.brand_code = brand_code;
             this.cat_code = cat_code;
         }
         public static MstStock MstStockByModel(String stk_code, String stk_desc)

@@ -225,7 +225,7 @@ namespace DorviRa
         /// Returns the header inv_no stored for an offline number, or null when no row matches. A
         /// database error is thrown on.
         /// </summary>
-        public static string GetResInvoiceHdrNoByOfflineNo(string offline_invocie_number)
+        public static string GetResInvoiceHdrNoByOfflineNo(string offline_invoice_number)
         {
             try
             {
@@ -233,7 +233,7 @@ namespace DorviRa
 
                 // Doubling single quotes keeps the value inside its SQL string literal. A null
                 // argument is treated as an empty string.
-                object obj = SQL_HELLPER.Scalar (ref ret,"select inv_no from [tbl_sal_resinvoice_hdr] where offline_inv_no='"+(offline_invocie_number ?? "").Replace("'", "''")+"' ;", (SqlParameter[])null,"showman");
+                object obj = SQL_HELLPER.Scalar (ref ret,"select inv_no from [tbl_sal_resinvoice_hdr] where offline_inv_no='"+(offline_invoice_number ?? "").Replace("'", "''")+"' ;", (SqlParameter[])null,"showman");
 
                 if (obj != null && obj != DBNull.Value)
                     return obj.ToString();
@@ -251,13 +251,13 @@ namespace DorviRa
         /// Returns the header trn_dt in universal sortable form, such as "2015-03-01 14:05:00Z". No
         /// conversion to UTC is done before the Z is added.
         /// </summary>
-        public static string GetResInvoiceHdrTrnDtByOfflineNo(string offline_invocie_number)
+        public static string GetResInvoiceHdrTrnDtByOfflineNo(string offline_invoice_number)
         {
             try
             {
                 int ret = 0;
                 DateTime temp = new DateTime ();
-                object obj = SQL_HELLPER.Scalar(ref ret, "select trn_dt from [tbl_sal_resinvoice_hdr] where offline_inv_no='" + (offline_invocie_number ?? "").Replace("'", "''") + "' ;", (SqlParameter[])null, "showman");
+                object obj = SQL_HELLPER.Scalar(ref ret, "select trn_dt from [tbl_sal_resinvoice_hdr] where offline_inv_no='" + (offline_invoice_number ?? "").Replace("'", "''") + "' ;", (SqlParameter[])null, "showman");
 
                 // With no matching row, Convert.ToDateTime(null) gives DateTime.MinValue, so the
                 // result is "0001-01-01 00:00:00Z" rather than null.

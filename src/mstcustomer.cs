@@ -123,12 +123,12 @@ namespace DorviRa
           return parm[3].Value.ToString();
       }
 
-      public static String AddNewCustomer2(string ID, string custom_name, string phone1)
+      public static String AddNewCustomer2(string ID, string custm_name, string phone1)
       {
           int count = 0;
           SqlParameter[] parm = new SqlParameter[5];
           parm[0] = new SqlParameter("@ID", ID);
-          parm[1] = new SqlParameter("custm_name", custom_name);
+          parm[1] = new SqlParameter("custm_name", custm_name);
           parm[2] = new SqlParameter("@phone1", phone1);
           parm[3] = new SqlParameter("@custm_code", SqlDbType.VarChar, 11);
           parm[3].Direction = ParameterDirection.Output;

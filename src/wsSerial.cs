@@ -392,7 +392,7 @@ namespace DorviRa
                         // no location row exists, loc_transfer_to stays "".
                         if (ds2.Tables[0].Rows[0]["loc_type2"].ToString().ToUpper() == "V")
                         {
-                            loc_transfer_to = Control.GetWholsaleStore();
+                            loc_transfer_to = Control.GetWholesaleStore();
                         }
                         else if (ds2.Tables[0].Rows[0]["loc_type2"].ToString().ToUpper().Trim() == "R" && ds.Tables[0].Rows[0]["loc_type2"].ToString().ToUpper().Trim() == "R")
                         {
@@ -400,7 +400,7 @@ namespace DorviRa
                         }
                         else
                         {
-                            loc_transfer_to = Control.GetWholsaleStore();
+                            loc_transfer_to = Control.GetWholesaleStore();
                         }
                         
                     }
