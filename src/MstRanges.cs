@@ -108,15 +108,14 @@ namespace DorviRa
                     DataSet stk_price = SQL_HELLPER.Data_Set(ref ret, "select sel_price from tbl_mst_stock where stk_code = @stk_code", new SqlParameter[] { new SqlParameter("@stk_code", stk_code ?? "") }, "showman");
                     DataSet range = SQL_HELLPER.Data_Set(ref ret, "select range1,range2 from tbl_mst_ranges where type_code = 'appofferrange'", (SqlParameter[])null, "showman");
 
-                    double creditLimit = double.Parse(stk_price.Tables[0].Rows[0][0].ToString());
-                    int maximum = int.Parse(range.Tables[0].Rows[0][0].ToString());
-                    int minimum = int.Parse(range.Tables[0].Rows[0][1].ToString());
+                    double price = double.Parse(stk_price.Tables[0].Rows[0][0].ToString());
+                    int minimum = int.Parse(range.Tables[0].Rows[0][0].ToString());
+                    int maximum = int.Parse(range.Tables[0].Rows[0][1].ToString());
 
                     // The price passes only when it lies between range1 and range2 of
-                    // 'appofferrange', inclusive, so range1 acts as the lower bound here whatever
-                    // the local names say; with range1 500 and range2 2000, a price of 1500
-                    // qualifies and 2500 does not.
-                    if (creditLimit >= maximum && creditLimit <= minimum)
+                    // 'appofferrange', inclusive: range1 is the lower bound and range2 the upper;
+                    // with range1 500 and range2 2000, a price of 1500 qualifies and 2500 does not.
+                    if (price >= minimum && price <= maximum)
                     {
                         // Counts invoice lines for this phone number whose stock code is listed in
                         // the descriptions of 'appofferstk' rows, dated within range1 × 31 days of

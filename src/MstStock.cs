@@ -771,10 +771,10 @@ namespace DorviRa
         {
             int aff = 0;
             // The stored version text is read from tbl_mst_ranges under type_code 'mabcoappver'.
-            string imagelink = SQL_HELLPER.Scalar(ref aff, "SELECT description FROM [tbl_mst_ranges]  where type_code='mabcoappver';", null, "showman").ToString();
+            string version = SQL_HELLPER.Scalar(ref aff, "SELECT description FROM [tbl_mst_ranges]  where type_code='mabcoappver';", null, "showman").ToString();
             // This is an exact, case-sensitive comparison, so "1.0" and "1.0 " differ. It returns
             // true only when the client text equals the stored value.
-            if (imagelink == text)
+            if (version == text)
             {
                 return true;
             }
