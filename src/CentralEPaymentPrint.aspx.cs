@@ -55,7 +55,7 @@ namespace DorviRa
                         lbl_qty_text.Text = strQtyText;
                         lbl_stk_desc.Text = "عن الاشتراك: " + stk_desc;
                         lbl_phone.Text = "برقم هاتف: " + phone;
-                        lbl_process_id.Text = "رقم العملية: "+Request.QueryString["pid"].ToString();
+                        lbl_process_id.Text = "رقم العملية: "+Request.QueryString["pid"];
                         lbl_process_date.Text = "تاريخ العملية: " + created_dt;
 
                         DataSet dsShowrooms = new DataSet();

@@ -31,7 +31,7 @@ namespace DorviRa
         {
             GenCategory[] cat = null;
             int Reccount = 0;
-            DataSet dtEmp = SQL_HELLPER.Data_Set(ref Reccount, @"SELECT cat_code,cat_desc from tbl_gen_category", (SqlParameter[])null, "showman");
+            DataSet dtEmp = SQL_HELLPER.Data_Set(ref Reccount, @"SELECT cat_code,cat_desc from tbl_gen_category", null, "showman");
             // When the check fails, nothing is allocated and the method returns null rather than
             // an empty array, so callers must handle null.
             if (Control.CheckDataSet(dtEmp))

@@ -265,7 +265,7 @@ namespace DorviRa
             Inv_hdr[] objs = null;
             // Quotes in dt and loc_code are doubled by SqlText so the values stay inside the
             // string literals.
-            DataSet ds = SQL_HELLPER.Data_Set(ref rs, "select r.custm_code,disc_type,offer_discount,total_price,total_disc,total_final_price,phone1,\r\n                         shw_disc,pmt_amt,offer_no,inv_no,trn_dt,loc_code,user_code,remarks,offline_inv_no,custm_name,r.others,isnull(invoice_no,0) invoice_no  \r\n                from [tbl_sal_invoice_hdr] r inner join [tbl_mst_customer] c on r.custm_code=c.custm_code where trn_dt>'" + SqlText(dt) + "' and r.loc_code='" + SqlText(loc_code) + "'", (SqlParameter[])null, "showman");
+            DataSet ds = SQL_HELLPER.Data_Set(ref rs, "select r.custm_code,disc_type,offer_discount,total_price,total_disc,total_final_price,phone1,\r\n                         shw_disc,pmt_amt,offer_no,inv_no,trn_dt,loc_code,user_code,remarks,offline_inv_no,custm_name,r.others,isnull(invoice_no,0) invoice_no  \r\n                from [tbl_sal_invoice_hdr] r inner join [tbl_mst_customer] c on r.custm_code=c.custm_code where trn_dt>'" + SqlText(dt) + "' and r.loc_code='" + SqlText(loc_code) + "'", null, "showman");
             int i = 0;
             try
             {
@@ -324,7 +324,7 @@ namespace DorviRa
         {
             int rs = 0;
             Inv_hdr[] objs = null;
-            DataSet ds = SQL_HELLPER.Data_Set(ref rs, "select r.custm_code,disc_type,offer_discount,total_price,total_disc,total_final_price,phone1,\r\n                         shw_disc,pmt_amt,offer_no,inv_no,trn_dt,loc_code,user_code,remarks,offline_inv_no,custm_name,r.others  \r\n                from [tbl_sal_resinvoice_hdr] r inner join [tbl_mst_customer] c on r.custm_code=c.custm_code where trn_dt>'" + SqlText(dt) + "' and r.loc_code='" + SqlText(loc_code) + "'", (SqlParameter[])null, "showman");
+            DataSet ds = SQL_HELLPER.Data_Set(ref rs, "select r.custm_code,disc_type,offer_discount,total_price,total_disc,total_final_price,phone1,\r\n                         shw_disc,pmt_amt,offer_no,inv_no,trn_dt,loc_code,user_code,remarks,offline_inv_no,custm_name,r.others  \r\n                from [tbl_sal_resinvoice_hdr] r inner join [tbl_mst_customer] c on r.custm_code=c.custm_code where trn_dt>'" + SqlText(dt) + "' and r.loc_code='" + SqlText(loc_code) + "'", null, "showman");
             int i = 0;
             try
             {
@@ -412,7 +412,7 @@ namespace DorviRa
             int rs = 0;
             Inv_hdr obj = null;
             DataSet ds = SQL_HELLPER.Data_Set(ref rs,
-                "select * from [tbl_sal_invoice_hdr] where offline_inv_no='" + SqlText(offline_invoice_number) + "' ;", (SqlParameter[])null, "showman");
+                "select * from [tbl_sal_invoice_hdr] where offline_inv_no='" + SqlText(offline_invoice_number) + "' ;", null, "showman");
             try
             {
                 if (Control.CheckDataSet(ds))
@@ -505,7 +505,7 @@ namespace DorviRa
             DataSet ds = SQL_HELLPER.Data_Set(ref rs, "select distinct r.custm_code,disc_type,offer_discount,total_price,total_disc,total_final_price,phone1,\r\n" +
                                                                      "shw_disc,pmt_amt,offer_no,inv_no,trn_dt,loc_code,user_code,remarks,offline_inv_no,custm_name,r.others  \r\n" +
                                                             "from [tbl_sal_invoice_hdr] r inner join [tbl_mst_customer] c on r.custm_code=c.custm_code \r\n" +
-                                                            "where phone1='" + SqlText(phone) + "'", (SqlParameter[])null, "showman");
+                                                            "where phone1='" + SqlText(phone) + "'", null, "showman");
             try
             {
                 if (Control.CheckDataSet(ds))
@@ -559,7 +559,7 @@ namespace DorviRa
             DataSet ds = SQL_HELLPER.Data_Set(ref rs, "select distinct r.custm_code,disc_type,offer_discount,total_price,total_disc,total_final_price,phone1,\r\n" +
                                                                      "shw_disc,pmt_amt,offer_no,inv_no,trn_dt,loc_code,user_code,remarks,offline_inv_no,custm_name,r.others  \r\n" +
                                                             "from [tbl_sal_invoice_hdr] r inner join [tbl_mst_customer] c on r.custm_code=c.custm_code \r\n" +
-                                                            "where custm_name=N'" + SqlText(name) + "' order by trn_dt desc", (SqlParameter[])null, "showman");
+                                                            "where custm_name=N'" + SqlText(name) + "' order by trn_dt desc", null, "showman");
             try
             {
                 if (Control.CheckDataSet(ds))
@@ -613,7 +613,7 @@ namespace DorviRa
             DataSet ds = SQL_HELLPER.Data_Set(ref rs, "select r.custm_code,disc_type,offer_discount,total_price,total_disc,total_final_price,phone1,\r\n" +
                                                                      "shw_disc,pmt_amt,offer_no,inv_no,trn_dt,loc_code,user_code,remarks,offline_inv_no,custm_name,r.others  \r\n" +
                                                             "from [tbl_sal_invoice_hdr] r inner join [tbl_mst_customer] c on r.custm_code=c.custm_code \r\n" +
-                                                            "where inv_no in (select inv_no from tbl_sal_invoice_det where mobile_slno='" + SqlText(mobile_slno) + "');", (SqlParameter[])null, "showman");
+                                                            "where inv_no in (select inv_no from tbl_sal_invoice_det where mobile_slno='" + SqlText(mobile_slno) + "');", null, "showman");
             try
             {
                 if (Control.CheckDataSet(ds))

@@ -106,7 +106,7 @@ namespace DorviRa
                 if (cat.Tables[0].Rows.Count == 1 && cat.Tables[0].Rows[0][0].ToString() == "08")
                 {
                     DataSet stk_price = SQL_HELLPER.Data_Set(ref ret, "select sel_price from tbl_mst_stock where stk_code = @stk_code", new SqlParameter[] { new SqlParameter("@stk_code", stk_code ?? "") }, "showman");
-                    DataSet range = SQL_HELLPER.Data_Set(ref ret, "select range1,range2 from tbl_mst_ranges where type_code = 'appofferrange'", (SqlParameter[])null, "showman");
+                    DataSet range = SQL_HELLPER.Data_Set(ref ret, "select range1,range2 from tbl_mst_ranges where type_code = 'appofferrange'", null, "showman");
 
                     double price = double.Parse(stk_price.Tables[0].Rows[0][0].ToString());
                     int minimum = int.Parse(range.Tables[0].Rows[0][0].ToString());
@@ -125,7 +125,7 @@ namespace DorviRa
                                                                        and stk_code in (select description from tbl_mst_ranges where type_code='appofferstk') 
                                                                        and trn_dt between getdate() - (select range1 * 31  from tbl_mst_ranges where type_code='appinvocedate') and getdate()
                                                                        and c.phone1=@phone1", new SqlParameter[] { new SqlParameter("@phone1", phone1 ?? "") }, "showman");
-                        DataSet discount = SQL_HELLPER.Data_Set(ref ret, "select range1 from tbl_mst_ranges where type_code = 'appdisconoffer'", (SqlParameter[])null, "showman");
+                        DataSet discount = SQL_HELLPER.Data_Set(ref ret, "select range1 from tbl_mst_ranges where type_code = 'appdisconoffer'", null, "showman");
 
                         // Any matching purchase in the window grants the offer; a count of zero
                         // returns "0" with offer_no "-1".

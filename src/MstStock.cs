@@ -391,7 +391,7 @@ namespace DorviRa
                                     Convert.ToDouble(ds.Tables[0].Rows[k]["ws_price4"].ToString()),
                                     Convert.ToDouble(ds.Tables[0].Rows[k]["ws_price5"].ToString()),
                                     Convert.ToDouble(ds.Tables[0].Rows[k]["ws_price6"].ToString()),
-                                    Convert.ToString(ds.Tables[0].Rows[k]["offer"].ToString()));
+                                    ds.Tables[0].Rows[k]["offer"].ToString());
                     }
                     else
                     {
@@ -476,7 +476,7 @@ namespace DorviRa
                                     Convert.ToDouble(ds.Tables[0].Rows[k]["ws_price4"].ToString()),
                                     Convert.ToDouble(ds.Tables[0].Rows[k]["ws_price5"].ToString()),
                                     Convert.ToDouble(ds.Tables[0].Rows[k]["ws_price6"].ToString()),
-                                    Convert.ToString(ds.Tables[0].Rows[k]["offer"].ToString()));
+                                    ds.Tables[0].Rows[k]["offer"].ToString());
                     }
                     else
                     {
@@ -550,7 +550,7 @@ namespace DorviRa
                                 Convert.ToDouble(ds.Tables[0].Rows[0]["ws_price4"].ToString()),
                                 Convert.ToDouble(ds.Tables[0].Rows[0]["ws_price5"].ToString()),
                                 Convert.ToDouble(ds.Tables[0].Rows[0]["ws_price6"].ToString()),
-                                Convert.ToString(ds.Tables[0].Rows[0]["offer"].ToString()));
+                                ds.Tables[0].Rows[0]["offer"].ToString());
 
 
             }
@@ -685,7 +685,7 @@ namespace DorviRa
                                     Convert.ToDouble(ds.Tables[0].Rows[k]["ws_price4"].ToString()),
                                     Convert.ToDouble(ds.Tables[0].Rows[k]["ws_price5"].ToString()),
                                     Convert.ToDouble(ds.Tables[0].Rows[k]["ws_price6"].ToString()),
-                                    Convert.ToString(ds.Tables[0].Rows[k]["offer"].ToString()));
+                                    ds.Tables[0].Rows[k]["offer"].ToString());
                         // loc_code is set only on data rows, so the "Done" marker keeps Loc_code
                         // null. The procedure's result must include a loc_code column.
                         mst.Loc_code = ds.Tables[0].Rows[k]["loc_code"].ToString();

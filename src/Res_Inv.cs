@@ -233,7 +233,7 @@ namespace DorviRa
 
                 // Doubling single quotes keeps the value inside its SQL string literal. A null
                 // argument is treated as an empty string.
-                object obj = SQL_HELLPER.Scalar (ref ret,"select inv_no from [tbl_sal_resinvoice_hdr] where offline_inv_no='"+(offline_invoice_number ?? "").Replace("'", "''")+"' ;", (SqlParameter[])null,"showman");
+                object obj = SQL_HELLPER.Scalar (ref ret,"select inv_no from [tbl_sal_resinvoice_hdr] where offline_inv_no='"+(offline_invoice_number ?? "").Replace("'", "''")+"' ;", null,"showman");
 
                 if (obj != null && obj != DBNull.Value)
                     return obj.ToString();
@@ -257,7 +257,7 @@ namespace DorviRa
             {
                 int ret = 0;
                 DateTime temp = new DateTime ();
-                object obj = SQL_HELLPER.Scalar(ref ret, "select trn_dt from [tbl_sal_resinvoice_hdr] where offline_inv_no='" + (offline_invoice_number ?? "").Replace("'", "''") + "' ;", (SqlParameter[])null, "showman");
+                object obj = SQL_HELLPER.Scalar(ref ret, "select trn_dt from [tbl_sal_resinvoice_hdr] where offline_inv_no='" + (offline_invoice_number ?? "").Replace("'", "''") + "' ;", null, "showman");
 
                 // With no matching row, Convert.ToDateTime(null) gives DateTime.MinValue, so the
                 // result is "0001-01-01 00:00:00Z" rather than null.

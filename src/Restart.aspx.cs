@@ -40,11 +40,11 @@ namespace DorviRa
                         ServerManager manager = new ServerManager();
                         ApplicationPoolCollection appPools = manager.ApplicationPools;
 
-                        if (Request.QueryString["Website"].ToString() == "Epayment" || user_code == "jdoe")
+                        if (Request.QueryString["Website"] == "Epayment" || user_code == "jdoe")
                         {
-                            ApplicationPool apppool = appPools.FirstOrDefault(ap => ap.Name.Equals(Request.QueryString["Website"].ToString()));
+                            ApplicationPool apppool = appPools.FirstOrDefault(ap => ap.Name.Equals(Request.QueryString["Website"]));
 
-                            Site mysite = obj.Sites.FirstOrDefault(s => s.Name == Request.QueryString["Website"].ToString());
+                            Site mysite = obj.Sites.FirstOrDefault(s => s.Name == Request.QueryString["Website"]);
                             apppool.Recycle();
                             mysite.Stop();
                           
@@ -56,13 +56,13 @@ namespace DorviRa
                             
                                 if (mysite.State == ObjectState.Started) //now its started
                                 {
-                                    if (Request.QueryString["Website"].ToString() == "Epayment")
+                                    if (Request.QueryString["Website"] == "Epayment")
                                     {
                                         Response.Redirect("https://pos.example/Showroom/shw_show_sales_units_requests.aspx?restart=true");
                                     }
                                     else
                                     {
-                                        lbl_success.Text = Request.QueryString["Website"].ToString() + " has restarted and back online successfully";
+                                        lbl_success.Text = Request.QueryString["Website"] + " has restarted and back online successfully";
                                         lbl_success.Visible = true;
                                         lbl_Error.Visible = false;
                                     }
@@ -70,13 +70,13 @@ namespace DorviRa
                                 else
                                 {
                                     mysite.Start();
-                                    if (Request.QueryString["Website"].ToString() == "Epayment")
+                                    if (Request.QueryString["Website"] == "Epayment")
                                     {
                                         Response.Redirect("https://pos.example/Showroom/shw_show_sales_units_requests.aspx?restart=true");
                                     }
                                 else
                                 {
-                                    lbl_success.Text = Request.QueryString["Website"].ToString() + " has restarted and back online successfully";
+                                    lbl_success.Text = Request.QueryString["Website"] + " has restarted and back online successfully";
                                     lbl_success.Visible = true;
                                     lbl_Error.Visible = false;
                                 }
@@ -140,7 +140,7 @@ namespace DorviRa
                             if (service.Status != ServiceControllerStatus.Stopped)
                             {
                               
-                            lbl_success.Text = Request.QueryString["Website"].ToString() + " has restarted and back online successfully" + service.Status.ToString();
+                            lbl_success.Text = Request.QueryString["Website"] + " has restarted and back online successfully" + service.Status.ToString();
                             lbl_success.Visible = true;
                             lbl_Error.Visible = false;
                             Response.Redirect("https://task.example:444/task/scp/file_maneger.php");
