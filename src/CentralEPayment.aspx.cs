@@ -514,7 +514,6 @@ namespace DorviRa
             try
             {
                 int Out = 0;
-                DataSet MyGrid = new DataSet();
                 return SQL_HELLPER.Data_Set(ref Out, "spr_GetUnitsStocksAr", null, "showman");
             }
             catch (Exception ex)
@@ -529,7 +528,6 @@ namespace DorviRa
             try
             {
                 int Out = 0;
-                DataSet MyGrid = new DataSet();
                 string safeStkCode = (stk_code ?? string.Empty).Replace("'", "''");
                 string myGridSQL = @"select range1 from tbl_mst_ranges where type_code = '" + safeStkCode + "' order by range1";
                 return SQL_HELLPER.Data_Set(ref Out, myGridSQL, null, "showman");
@@ -602,7 +600,6 @@ namespace DorviRa
             try
             {
                 int Out = 0;
-                DataSet MyGrid = new DataSet();
                 SqlParameter[] parameters = new SqlParameter[]
                 {
                     new SqlParameter("@phone",phone)

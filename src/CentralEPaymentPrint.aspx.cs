@@ -84,7 +84,6 @@ namespace DorviRa
                 {
                     new SqlParameter("@req_id",Request_id)
                 };
-                DataSet MyGrid = new DataSet();
                 return SQL_HELLPER.Data_Set(ref Out, "spr_GetRequestInfoByID", cmdParms1, "showman");
             }
             catch (Exception ex)

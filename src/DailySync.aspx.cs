@@ -70,9 +70,7 @@ namespace DorviRa
 
                             if (VisitItems == null)
                             {
-                                Exception exc;
-                                exc = new Exception("Unable to deserialize the JSON data.");
-                                lbl_Error.Text = exc.Message;
+                                lbl_Error.Text = "Unable to deserialize the JSON data.";
                                 lbl_Error.Visible = true;
                                 lbl_visits.Text = "Sync Visits is not Done :-(";
                                 lbl_visits.CssClass = "alert alert-danger";
@@ -98,9 +96,7 @@ namespace DorviRa
                             Inv_hdr[] InvoicesItems = js_invoices.Deserialize<Inv_hdr[]>(invoices_json);
                             if(InvoicesItems==null) 
                             {
-                                Exception exc;
-                                exc = new Exception("Unable to deserialize the JSON data.");
-                                lbl_Error.Text = exc.Message;
+                                lbl_Error.Text = "Unable to deserialize the JSON data.";
                                 lbl_Error.Visible = true;
                                 lbl_invoices.Text = "Sync Invoices is not Done :-(";
                                 lbl_invoices.CssClass = "alert alert-danger";

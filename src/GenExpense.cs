@@ -88,8 +88,7 @@ namespace DorviRa
                 return output;
 
             }catch{
-                output = new GenExpense[0];
-                return output;
+                return new GenExpense[0];
             }
 
         }

@@ -106,8 +106,7 @@ namespace DorviRa
             }
             catch
             {
-                GenRequisition[] results = new GenRequisition[0];
-                return results;
+                return new GenRequisition[0];
             }
         }
 
