@@ -1,4 +1,4 @@
--- showman: master tables, settings rows and the lookup procedures of groups B and C (MariaDB dialect).
+-- showman: master tables, settings rows and the lookup procedures (MariaDB dialect).
 
 CREATE TABLE tbl_mst_ranges (type_code VARCHAR(50) NOT NULL, description VARCHAR(500), range1 INT, range2 INT,
   given_value INT, KEY (type_code));
@@ -170,7 +170,7 @@ END//
 
 DELIMITER ;
 
--- Group F (stock movements, receipts, requisitions, serials) objects of the showman database.
+-- Stock movements, receipts, requisitions and serials: objects of the showman database.
 -- A move changes the serial's row in tbl_gen_warranty (loc_code, mobile_type) and the quantities of
 -- tbl_gen_stock_on_hand, and is recorded in tbl_str_transfer_hdr/det. Lists are comma separated.
 
@@ -395,7 +395,7 @@ CREATE PROCEDURE spr_get_requisition_acc_by_loc(IN loc_code VARCHAR(20))
 
 DELIMITER ;
 
--- Group G (offers) and H (pharmacists' syndicate) objects of the showman database.
+-- Offers and the pharmacists' syndicate: objects of the showman database.
 
 -- samabco.udf_getDate(): the server's current date and time, as the offer queries compare it with end_dt.
 CREATE FUNCTION udf_getDate() RETURNS DATETIME NOT DETERMINISTIC RETURN NOW();
@@ -495,7 +495,7 @@ CREATE PROCEDURE ph_Getpharmacybyregion(IN region VARCHAR(10))
 CREATE PROCEDURE ph_spr_GetNakabaNews()
   SELECT id, news_address, news FROM news ORDER BY id DESC;
 
--- Showroom pages (group J): e-payment units requests (CentralEPayment, CentralEPaymentPrint), the daily sync
+-- Showroom pages: e-payment units requests (CentralEPayment, CentralEPaymentPrint), the daily sync
 -- user check (DailySync) and the 24-month warranty (Warranty24Customers). MariaDB dialect.
 
 -- The units (subscriptions and credit) a customer can pay for at a showroom; stk_desc is the Arabic name.
@@ -622,7 +622,7 @@ CREATE PROCEDURE spr_get_warranty_price_by_stk(IN stk_code VARCHAR(50))
 
 DELIMITER ;
 
--- Push notifications (group I).
+-- Push notifications.
 DELIMITER //
 
 -- The device token of a customer's phone (mstcustomer.GetTokenByPhone): the customer app keeps it on the customer
@@ -635,7 +635,7 @@ CREATE PROCEDURE spr_get_token_by_phone(phone VARCHAR(30))
 
 DELIMITER ;
 
--- Sales (group D) and customers, visits, expenses, devices, availability requests (group E).
+-- Sales, and customers, visits, expenses, devices, availability requests.
 -- Procedure parameters carry the callers' names, so columns inside are always table-qualified.
 
 CREATE TABLE tbl_mst_customer (

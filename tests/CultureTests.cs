@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DorviRa.Tests
 {
-    /// <summary>Group H: the culture centre (database culture) and the pharmacists' syndicate (showman).</summary>
+    /// <summary>The culture centre (database culture) and the pharmacists' syndicate (showman).</summary>
     public class CultureTests
     {
         static void Cult(string sql, params object[] v) => Db.ExecIn("culture", sql, v);

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DorviRa.Tests
 {
-    /// <summary>Group E: customers, visits, expenses, device registration, availability requests.</summary>
+    /// <summary>Customers, visits, expenses, device registration, availability requests.</summary>
     public class CustomersTests
     {
         static string R(string op, params (string, object)[] args) => Site.Result(op, args).Value;

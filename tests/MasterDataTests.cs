@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DorviRa.Tests;
 
-// Group B: master data and settings through Service1.svc.
+// Master data and settings through Service1.svc.
 public class MasterDataTests
 {
     internal static XElement[] Items(string op, params (string, object)[] a)

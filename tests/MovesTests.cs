@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DorviRa.Tests
 {
-    /// <summary>Group F: transfers, new serials, receipts, the day's transfer inquiry and accessory swaps.</summary>
+    /// <summary>Transfers, new serials, receipts, the day's transfer inquiry and accessory swaps.</summary>
     public class MovesTests
     {
 

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DorviRa.Tests
 {
-    /// <summary>Group G: offer headers, their stock items and the customers' offer list.</summary>
+    /// <summary>Offer headers, their stock items and the customers' offer list.</summary>
     public class OffersTests
     {
         /// <summary>An offer ending <paramref name="endDays"/> days from today; returns its offer_no.</summary>

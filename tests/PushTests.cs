@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DorviRa.Tests
 {
-    /// <summary>Group I: pushes through Service1.svc, read back from what GCM's stand-in (stubs/Gcm) received.</summary>
+    /// <summary>Pushes through Service1.svc, read back from what GCM's stand-in (stubs/Gcm) received.</summary>
     public class PushTests
     {
         static readonly string Gcm = "http://127.0.0.1:" + (System.Environment.GetEnvironmentVariable("GCM_PORT") ?? "8081") + "/received";

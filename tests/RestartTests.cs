@@ -10,7 +10,7 @@ using Xunit;
 
 namespace DorviRa.Tests
 {
-    /// <summary>Group K: Restart.aspx opened as an admin tool opens it; the effect read from the file of the IIS and
+    /// <summary>Restart.aspx opened as an admin tool opens it; the effect read from the file of the IIS and
     /// Windows-service stand-ins (APPHOST_CONFIG).</summary>
     public class RestartTests : IClassFixture<RestartTests.Heal>
     {

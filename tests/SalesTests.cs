@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DorviRa.Tests
 {
-    /// <summary>Group D: sales invoices, reserved invoices, coupons and returns.</summary>
+    /// <summary>Sales invoices, reserved invoices, coupons and returns.</summary>
     public class SalesTests
     {
         static string Off(string suffix = "41") => Db.Code("").Substring(0, 6) + suffix;

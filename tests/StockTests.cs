@@ -4,7 +4,7 @@ using static DorviRa.Tests.MasterDataTests;
 
 namespace DorviRa.Tests;
 
-// Group C: stock, price, warranty and service lookups through Service1.svc.
+// Stock, price, warranty and service lookups through Service1.svc.
 public class StockTests
 {
     static void Stock(string c, string desc, string cat, double price = 0, string model = null) =>
